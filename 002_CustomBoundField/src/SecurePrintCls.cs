@@ -1,0 +1,8 @@
+using System.Web;
+
+public class SecurePrintCls
+{
+	public SecurePrintCls()
+	{
+	}
+}

@@ -1,0 +1,232 @@
+using System;
+using System.Net.Mail;
+using System.Data.OleDb;
+using Microsoft.Win32;
+
+namespace SendEmail
+{
+    class Program
+    {
+        /// <summary>
+        /// Arguments are event type code, message code, title and body, in that order. Fewer than
+        /// four throws into the outer catch, and the program exits with no output.
+        /// </summary>
+        static void Main(string[] args)
+        {
+            try
+            {
+                //Get parameters from command line
+                string eventType = args[0];
+                string messageCode = args[1];
+                string messageTitle = args[2];
+                string messageBody = args[3];
+                string smtpServer = "";
+                string fromEmail = "";
+                string toEmail = "";
+                string smtpPort = "25";
+
+                //Get Connection String
+                RegistryKey RegKey;
+                try
+                {
+                    RegKey = Registry.LocalMachine;
+                    // The key opens writable, so a denied access request throws and falls back to
+                    // the Wow6432Node view.
+                    RegKey = RegKey.OpenSubKey("SOFTWARE\\Sentinel\\Settings", true);
+                }
+                catch (Exception)
+                {
+                    RegKey = Registry.LocalMachine;
+                    RegKey = RegKey.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings", true);
+                }
+                // OpenSubKey returns null rather than throwing when the native key does not exist.
+                if (RegKey == null)
+                {
+                    RegKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings", true);
+                }
+
+                // A missing value throws here, and the run ends silently.
+                string DbConnectionString = RegKey.GetValue("DbConnectionString").ToString();
+
+                try
+                {
+                    // The stored string may be Base64 or plain. A plain value passes through
+                    // because the decoder returns its input on failure.
+                    DbConnectionString = DecryptConnectionString(RegKey.GetValue("DbConnectionString").ToString());
+                }
+                catch (Exception Ex)
+                {
+                    string errorMessage = Ex.Message;
+                    DbConnectionString = RegKey.GetValue("DbConnectionString").ToString();
+                }
+                RegKey.Close();
+
+                OleDbConnection conn = new OleDbConnection(DbConnectionString);
+                OleDbCommand cmdOleDbCommand = new OleDbCommand();
+
+                conn.Open();
+                cmdOleDbCommand.Connection = conn;
+
+
+                //Get Values from Settings Table
+
+                OleDbDataReader myReader;
+                string strSQL;
+
+                try
+                {
+                    strSQL = "SMTPServer";
+
+                    // A setting with no row keeps its default: empty for the server and addresses,
+                    // "25" for the port.
+                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSQL + "'";
+                    myReader = cmdOleDbCommand.ExecuteReader();
+                    if (myReader.Read())
+                    {
+                        smtpServer = myReader["Value"].ToString();
+                    }
+                    myReader.Close();
+
+
+                    strSQL = "Email";
+                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSQL + "'";
+                    myReader = cmdOleDbCommand.ExecuteReader();
+                    if (myReader.Read())
+                    {
+                        toEmail = myReader["Value"].ToString();
+                    }
+                    myReader.Close();
+
+
+                    strSQL = "FromEmail";
+                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSQL + "'";
+                    myReader = cmdOleDbCommand.ExecuteReader();
+                    if (myReader.Read())
+                    {
+                        fromEmail = myReader["Value"].ToString();
+                    }
+                    myReader.Close();
+
+                    strSQL = "SMTPPort";
+                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSQL + "'";
+                    myReader = cmdOleDbCommand.ExecuteReader();
+                    if (myReader.Read())
+                    {
+                        smtpPort = myReader["Value"].ToString();
+                    }
+                    myReader.Close();
+
+                }
+
+                catch (Exception Ex)
+                {
+
+                    string strEx = Ex.Message;
+                    Console.WriteLine(strEx);
+                    // Any settings query failure prints the message and exits without sending
+                    // mail.
+                    return;
+                }
+
+                //Send email with SMTP
+                int intType = 0;
+
+                SmtpClient smtpClient;
+                // An empty stored port value selects the constructor that uses SmtpClient's
+                // default port.
+                if (smtpPort.Length > 0)
+                {
+                    // A non-numeric port throws here and is swallowed by the outer catch.
+                    smtpClient = new SmtpClient(smtpServer, Convert.ToInt32(smtpPort));
+                }
+                else
+                {
+                    smtpClient = new SmtpClient(smtpServer);
+                }
+                
+
+                MailMessage mailMessage = new MailMessage();
+                mailMessage.To.Add(toEmail);
+                mailMessage.From = new MailAddress(fromEmail);
+
+                // With messageCode "42" the subject reads "Sentinel Log Message (Code =42)".
+                mailMessage.Subject = "Sentinel Log Message (Code =" + messageCode + ")";
+
+                // eventType must parse as an integer, otherwise nothing is sent. Codes outside 0-4
+                // produce an empty type name in the body.
+                intType = Convert.ToInt32(eventType);
+                eventType = GetEventTypeFromCode(intType);
+                string messageText = "";
+
+                messageText = "Message Type: " + eventType + Environment.NewLine;
+                messageText = messageText + "Message Code: " + messageCode + Environment.NewLine;
+                messageText = messageText + messageTitle + Environment.NewLine + messageBody + Environment.NewLine;
+
+                mailMessage.Body = messageText;
+
+                // Send failures are swallowed like every other error, so the process never reports
+                // delivery problems.
+                smtpClient.Send(mailMessage);
+            }
+            catch
+            { }
+
+        }
+
+        
+
+
+
+        public static string DecryptConnectionString(string connection)
+        {
+            try
+            {
+                // Non-Base64 input throws FormatException and is returned unchanged, so plain and
+                // encoded registry values both work. For example, "YWJj" decodes to "abc". Bytes
+                // above 127 become '?' under ASCII decoding.
+                byte[] TextBytes = Convert.FromBase64String(connection);
+
+                string password = System.Text.Encoding.ASCII.GetString(TextBytes);
+                return password;
+            }
+            catch (Exception)
+            {
+                return connection;
+            }
+        }
+
+        
+
+        /// <summary>
+        /// Maps numeric event codes 0-4 to display names.
+        /// </summary>
+        public static string GetEventTypeFromCode(int Type)
+        {
+            string type = "";
+            switch (Type)
+            {
+                case 0:
+                    type = "Error";
+                    break;
+                case 1:
+                    type = "System Error";
+                    break;
+                case 2:
+                    type = "Security";
+                    break;
+                case 3:
+                    type = "Warning";
+                    break;
+                case 4:
+                    type = "Information";
+                    break;
+                // Unknown codes yield an empty string, never null, so string concatenation stays
+                // valid.
+                default:
+                    type = "";
+                    break;
+            }
+            return type;
+        }
+    }
+}
