@@ -29,7 +29,7 @@ public partial class UserPreferences : System.Web.UI.Page
             lblUserMsg.ForeColor = MyCustomConfig.UsrMsgForeColor;
         }
 
-        strUser = Request.LogonUserIdentity.Name.Substring(Request.LogonUserIdentity.Name.LastIndexOf(@"\") + 1);
+        strUser = User.Identity.Name.Substring(User.Identity.Name.LastIndexOf(@"\") + 1);
         LblUserName.Text = strUser.ToString();
         string strMsg = "";
         #region" Generation Of User Limits"
@@ -95,7 +95,7 @@ public partial class UserPreferences : System.Web.UI.Page
     {
         string strMsg = "";
 
-        string struser = Request.LogonUserIdentity.Name.Substring(Request.LogonUserIdentity.Name.LastIndexOf(@"\") + 1);
+        string struser = User.Identity.Name.Substring(User.Identity.Name.LastIndexOf(@"\") + 1);
 
             #region"Print Message Here"
             OleDbConnection myCon = new OleDbConnection(DBConnection.ConnectionString);

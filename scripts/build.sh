@@ -1,0 +1,9 @@
+# Builds every program, the site and the tests.
+set -e
+. "$(dirname "$0")/env.sh"
+cd "$ROOT"
+exec 9>/tmp/build.lock; flock 9   # one build at a time
+for p in 001_ADGetFullListUsers/ADGetFullListUsers.csproj 005_ComplexSync/ComplexSync.csproj 006_SendEmail/SendEmail.csproj web/Web.csproj tests/Tests.csproj; do
+  [ -f "$p" ] && dotnet build -nologo -v q "$p"
+done
+mkdir -p web/bin && gcc -shared -fPIC -o web/bin/libwinspool.so stubs/winspool/winspool.c -lcups
