@@ -53,6 +53,7 @@ namespace ADGetFullListUsers
                         GetAllUsers(alphabet[i]);
                         AddToLog(Program.TRC_LEVEL.TRC_INFO, "Checking if All users exists in LDAP ");
                         Console.WriteLine("Checking if All users exists in LDAP ");
+                        DeleteUser();
                     }
                 }
                 else
@@ -178,7 +179,7 @@ namespace ADGetFullListUsers
                         // FindOne can throw. In that case r keeps its value from the previous row,
                         // so this row's delete decision depends on the last successful lookup. For
                         // the first row that value is null.
-                        d.Filter = "(&(objectClass=user) (sAMAccountName=" + EscapeLdapFilter(sSam) + "))";
+                        d.Filter = "(&(objectClass=user)(sAMAccountName=" + EscapeLdapFilter(sSam) + "))";
                         try
                         {
                             r = d.FindOne();

@@ -959,26 +959,18 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         UInt32 cReturned = 0;
         Boolean ret = false;
         IntPtr buffer = IntPtr.Zero;
-        Int32 offset = 0;
+        long offset = 0;
         ret = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_NAME, @"\\" + Serv, 1, IntPtr.Zero, 0, ref cbNeeded, ref cReturned);
         buffer = Marshal.AllocHGlobal((int)cbNeeded);
         ret = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_NAME, @"\\" + Serv, 1, buffer, cbNeeded, ref cbNeeded, ref cReturned);
         if (ret)
         {
             Info1 = new PRINTER_INFO_1[cReturned];
-            offset = buffer.ToInt32();
+            offset = buffer.ToInt64();
             for (int x = 0; x < cReturned; x++)
             {
-                //We need to do each one this way as MSDN uses ANYSIZE_ARGUMENT
-                Info1[x].Flags = (UInt32)Marshal.ReadInt32(new IntPtr(offset));
-                // Increment by 4 bytes (size of Int32).
-                offset += 4;
-                Info1[x].pDescription = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(offset)));
-                offset += 4;
-                Info1[x].pName = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(offset)));
-                offset += 4;
-                Info1[x].pComment = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(offset)));
-                offset += 4;
+                Info1[x] = (PRINTER_INFO_1)Marshal.PtrToStructure(new IntPtr(offset), typeof(PRINTER_INFO_1));
+                offset += Marshal.SizeOf(typeof(PRINTER_INFO_1));
             }
             Marshal.FreeHGlobal(buffer);
         }

@@ -111,7 +111,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
     }
 
    
-    [StructLayout(LayoutKind.Sequential)]
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
     public struct PRINTER_INFO_1
     {
         public uint Flags;
@@ -812,17 +812,11 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         if (tf)
         {
             Info1 = new PRINTER_INFO_1[pcReturned];
-            Int32 pInt = pAddr.ToInt32();
+            Int64 pInt = pAddr.ToInt64();
             for (int i = 0; i < pcReturned; i++)
             {
-                Info1[i].Flags = (uint)Marshal.ReadInt32(new IntPtr(pInt));
-                pInt += 4;
-                Info1[i].pDescription = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(pInt)));
-                pInt += 4;
-                Info1[i].pName = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(pInt)));
-                pInt += 4;
-                Info1[i].pComment = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(pInt)));
-                pInt += 4;
+                Info1[i] = (PRINTER_INFO_1)Marshal.PtrToStructure(new IntPtr(pInt), typeof(PRINTER_INFO_1));
+                pInt += Marshal.SizeOf(typeof(PRINTER_INFO_1));
             }
             Marshal.FreeHGlobal(pAddr);          
         }

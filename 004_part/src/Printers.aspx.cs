@@ -205,7 +205,7 @@ public partial class Printers : System.Web.UI.Page
         if (String.IsNullOrEmpty(addres))
         {
             count = InitPrinterInfo2(ref pi2);
-            DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "num Of printer = " + count + "\r\n");
+            DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer = " + count + "\r\n");
             if (count > 0)
             {
                 dtPrinters.Columns.Add("Printer", System.Type.GetType("System.String"));
@@ -229,7 +229,7 @@ public partial class Printers : System.Web.UI.Page
                         dr["Status"] = GetPrinterStatus(pi2[i].Status);
                         dr["Comments"] = pi2[i].pComment;
                         dr["Location"] = pi2[i].pLocation;
-                        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "name = " + pi2[i].pPrinterName + "\r\n");
+                        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "name = " + pi2[i].pPrinterName + "\r\n");
 
                         ocd.CommandText = "SELECT [IPAddress] FROM [Devices] WHERE [Printer] LIKE ?";
                         ocd.Parameters.Clear();
@@ -282,7 +282,7 @@ public partial class Printers : System.Web.UI.Page
                 {
                     addres = addresses[i];
                     count = InitPrinterInfo1(ref pi1, addres);
-                    DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "num Of printer on " + addres + " = " + count + "\r\n");
+                    DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer on " + addres + " = " + count + "\r\n");
                     if (count > 0)
                     {
                         try
@@ -295,7 +295,7 @@ public partial class Printers : System.Web.UI.Page
                                 dr["Printer"] = GetPrinterName(pi1[j].pName);
                                 dr["Comments"] = pi1[j].pComment;
                                 dr["Description"] = pi1[j].pDescription;
-                                DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "name = " + GetPrinterName(pi1[j].pName) + "\r\n");
+                                DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "name = " + GetPrinterName(pi1[j].pName) + "\r\n");
 
                                 ocd.CommandText = "SELECT [IPAddress] FROM [Devices] WHERE [Printer] LIKE ?";
                                 ocd.Parameters.Clear();
@@ -334,7 +334,7 @@ public partial class Printers : System.Web.UI.Page
             else
             {
                 count = InitPrinterInfo1(ref pi1, addres);
-                DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "num Of printer on " + addres + " = " + count + "\r\n");
+                DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer on " + addres + " = " + count + "\r\n");
                 if (count > 0)
                 {
 
@@ -353,7 +353,7 @@ public partial class Printers : System.Web.UI.Page
                             dr["Printer"] = GetPrinterName(pi1[i].pName);
                             dr["Comments"] = pi1[i].pComment;
                             dr["Description"] = pi1[i].pDescription;
-                            DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "name = " + GetPrinterName(pi1[i].pName) + "\r\n");
+                            DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "name = " + GetPrinterName(pi1[i].pName) + "\r\n");
 
                             ocd.CommandText = "SELECT [IPAddress] FROM [Devices] WHERE [Printer] LIKE ?";
                             ocd.Parameters.Clear();
@@ -503,7 +503,7 @@ public partial class Printers : System.Web.UI.Page
 
         IntPtr value;
         IntPtr nextChar;
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "InitPrinterInfo2 Entry \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "InitPrinterInfo2 Entry \r\n");
         //----------------------------------------------------------
         // Step 1
         //----------------------------------------------------------
@@ -539,81 +539,18 @@ public partial class Printers : System.Web.UI.Page
             //---------------------------------------
 
             nextChar = value;
-            int nValue = nextChar.ToInt32(); // cast to int
+            long nValue = nextChar.ToInt64();
 
-            DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "num Of printer = " + pcReturned + "\r\n");
+            DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer = " + pcReturned + "\r\n");
             for (int i = 0; i < pcReturned; i++)
             {
-                Info2[i].pServerName = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pPrinterName = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pShareName = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pPortName = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pDriverName = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pComment = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pLocation = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pDevMode = Marshal.ReadIntPtr(new IntPtr(nValue));
-                nValue += 4;
-
-
-                Info2[i].pSepFile = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pPrintProcessor = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pDatatype = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info2[i].pParameters = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-
-                Info2[i].pSecurityDescriptor = Marshal.ReadIntPtr(new IntPtr(nValue));
-                nValue += 4;
-
-                Info2[i].Attributes = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
-                Info2[i].Priority = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
-                Info2[i].DefaultPriority = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
-                Info2[i].StartTime = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
-                Info2[i].UntilTime = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
-                Info2[i].Status = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
-                Info2[i].cJobs = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
-                Info2[i].AveragePPM = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
+                Info2[i] = (PRINTER_INFO_2)Marshal.PtrToStructure(new IntPtr(nValue), typeof(PRINTER_INFO_2));
+                nValue += Marshal.SizeOf(typeof(PRINTER_INFO_2));
             }
             Marshal.FreeHGlobal(value);//release memory
         }
 
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "InitPrinterInfo2 Exit \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "InitPrinterInfo2 Exit \r\n");
         return pcReturned;
     }
 
@@ -629,7 +566,7 @@ public partial class Printers : System.Web.UI.Page
 
         IntPtr value;
         IntPtr nextChar;
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "PRINTER_INFO_1 Entry to " + Serv + " \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "PRINTER_INFO_1 Entry to " + Serv + " \r\n");
         //----------------------------------------------------------
         // Step 1
         //----------------------------------------------------------
@@ -646,10 +583,10 @@ public partial class Printers : System.Web.UI.Page
                     ref pcbNeeded,
                     ref pcReturned);
         lastError = Marshal.GetLastWin32Error();
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "EnumPrinters last error1  = " + lastError + "RET= " + Return + " \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "EnumPrinters last error1  = " + lastError + "RET= " + Return + " \r\n");
         value = Marshal.AllocHGlobal((int)pcbNeeded);
         lastError = Marshal.GetLastWin32Error();
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "AllocHGlobal last error2  = " + lastError + "RET= " + Return + " \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "AllocHGlobal last error2  = " + lastError + "RET= " + Return + " \r\n");
         Return = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_NAME,
                    "\\\\" + Serv,
                    level,
@@ -658,7 +595,7 @@ public partial class Printers : System.Web.UI.Page
                    ref pcbNeeded,
                    ref pcReturned);
         lastError = Marshal.GetLastWin32Error();
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "EnumPrinters last error3  = " + lastError + "RET= " + Return + " \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "EnumPrinters last error3  = " + lastError + "RET= " + Return + " \r\n");
         if (Return)
         {
             Info1 = new PRINTER_INFO_1[pcReturned];
@@ -667,28 +604,18 @@ public partial class Printers : System.Web.UI.Page
             //---------------------------------------
 
             nextChar = value;
-            int nValue = nextChar.ToInt32(); // cast to int
+            long nValue = nextChar.ToInt64();
             int i;
-            DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "num Of printer = " + pcReturned + "\r\n");
+            DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer = " + pcReturned + "\r\n");
             for (i = 0; i < pcReturned; i++)
             {
-                Info1[i].Flags = (uint)Marshal.ReadInt32(new IntPtr(nValue));
-                nValue += 4;
-
-                Info1[i].pDescription = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info1[i].pName = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
-                Info1[i].pComment = Marshal.PtrToStringAuto(Marshal.ReadIntPtr(new IntPtr(nValue)));
-                nValue += 4;
-
+                Info1[i] = (PRINTER_INFO_1)Marshal.PtrToStructure(new IntPtr(nValue), typeof(PRINTER_INFO_1));
+                nValue += Marshal.SizeOf(typeof(PRINTER_INFO_1));
             }
             Marshal.FreeHGlobal(value);//release memory
         }
 
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "PRINTER_INFO_1 Exit \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "PRINTER_INFO_1 Exit \r\n");
         return pcReturned;
     }
     #endregion
@@ -714,7 +641,7 @@ public partial class Printers : System.Web.UI.Page
     protected void lblUserMsg_OnLoad(object sender, EventArgs e)
     {
         string msg = "";
-        string user = Request.LogonUserIdentity.Name.Substring(Request.LogonUserIdentity.Name.LastIndexOf("\\") + 1);
+        string user = User.Identity.Name.Substring(User.Identity.Name.LastIndexOf("\\") + 1);
         OleDbConnection cn = new OleDbConnection(DBConnection.ConnectionString);
 
         try
@@ -757,7 +684,7 @@ public partial class Printers : System.Web.UI.Page
     #endregion
     protected string GetPrinterName(string strPrinterShare)
     {
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "GetPrinterName Entry With = " + strPrinterShare + " \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "GetPrinterName Entry With = " + strPrinterShare + " \r\n");
         string strPrinterName = "";
         int nStatus = 0;
 
@@ -765,7 +692,7 @@ public partial class Printers : System.Web.UI.Page
         if (nStatus == 0)
         {
             lastError = Marshal.GetLastWin32Error();
-            DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "GetPrinterName exit with error1  = " + lastError + " \r\n");
+            DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "GetPrinterName exit with error1  = " + lastError + " \r\n");
             return strPrinterName;
         }
 
@@ -773,7 +700,7 @@ public partial class Printers : System.Web.UI.Page
 
         if (nBytesNeeded <= 0)
         {
-            DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "GetPrinterName exit with error  =  Unable to allocate memory  \r\n");
+            DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "GetPrinterName exit with error  =  Unable to allocate memory  \r\n");
             throw (new System.Exception("Unable to allocate memory"));
         }
 
@@ -782,14 +709,14 @@ public partial class Printers : System.Web.UI.Page
         if (nStatus == 0)
         {
             lastError = Marshal.GetLastWin32Error();
-            DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "GetPrinterName exit with error2  = " + lastError + " \r\n");
+            DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "GetPrinterName exit with error2  = " + lastError + " \r\n");
         }
 
         pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
         Marshal.FreeHGlobal(ptrPrinterInfo);//release memory
         strPrinterName = pinfo.pPrinterName;
         ClosePrinter(hPrinter);
-        DBConnection.AddToLog(DBConnection.TRC_LEVEL._INFORMATION, "GetPrinterName exit With = " + strPrinterShare + " \r\n");
+        DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "GetPrinterName exit With = " + strPrinterShare + " \r\n");
         return strPrinterName;
     }
 }

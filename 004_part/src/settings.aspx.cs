@@ -803,7 +803,7 @@ public partial class Settings : System.Web.UI.Page
     {
 
         string strUserMsg = "";
-        string strHostName = Request.LogonUserIdentity.Name.Substring(Request.LogonUserIdentity.Name.LastIndexOf("\\") + 1);
+        string strHostName = User.Identity.Name.Substring(User.Identity.Name.LastIndexOf("\\") + 1);
         OleDbConnection conn = new OleDbConnection(DBConnection.ConnectionString);
         try
         {

@@ -68,7 +68,7 @@ namespace ComplexSync
             search.SearchRoot = de;
             // The account name is escaped so its characters cannot change the filter's structure.
             // For example, "a*b" becomes "a\2ab" and matches only that literal name.
-            search.Filter = "(&(objectClass=user) (sAMAccountName=" + EscapeLdapFilter(UserToFind) + "))";
+            search.Filter = "(&(objectClass=user)(sAMAccountName=" + EscapeLdapFilter(UserToFind) + "))";
 
             SearchResult rs;
             try
