@@ -4,6 +4,7 @@ set -e
 . "$(dirname "$0")/env.sh"
 bash "$ROOT/scripts/build.sh"
 bash "$ROOT/scripts/start-site.sh"
+bash "$ROOT/scripts/start-ldap.sh"
 runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
 set +e
 mono "$runner/xunit.console.exe" "$ROOT/tests/bin/Tests.dll" -noshadow -xml "$ROOT/.run/results.xml" "$@"

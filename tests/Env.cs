@@ -51,7 +51,7 @@ public static class Env
 
     static SqliteConnection Open()
     {
-        SqliteConnection cn = new SqliteConnection("Data Source=" + Db + ";Default Timeout=30");
+        SqliteConnection cn = new SqliteConnection("Data Source=" + Db + ";Default Timeout=30;Journal Mode=Wal");   // as stubs/OleDb opens it
         cn.Open();
         return cn;
     }

@@ -46,9 +46,10 @@ namespace System.Data.OleDb
         public new OleDbCommand CreateCommand() { return new OleDbCommand("", this); }
         protected override DbCommand CreateDbCommand() { return CreateCommand(); }
 
+        // WAL lets one connection write while another's reader is open, as Access and SQL Server do.
         public override void Open()
         {
-            Inner = new SqliteConnection("Data Source=" + SqlitePath() + ";FailIfMissing=True;Default Timeout=30");
+            Inner = new SqliteConnection("Data Source=" + SqlitePath() + ";FailIfMissing=True;Default Timeout=30;Journal Mode=Wal");
             try { Inner.Open(); }
             catch (SqliteException e) { Inner = null; throw new OleDbException(e); }
         }
