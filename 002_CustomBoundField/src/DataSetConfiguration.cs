@@ -262,20 +262,20 @@ public class DataSetConfiguration
         if (IsAccess())
         {
             // en-US formatting pins the date digits regardless of server culture. Access needs
-            // #MM/dd/yyyy#, so 3 Feb 2024 becomes #02/03/2024#.
+            // #MM/dd/yyyy HH:mm:ss#, so 3 Feb 2024 noon becomes #02/03/2024 12:00:00#.
             System.Globalization.DateTimeFormatInfo dtfi = new System.Globalization.CultureInfo("en-US", false).DateTimeFormat;
             // DateTime.Parse reads the input with the current culture and throws on text it cannot
             // parse.
-            sql_date_from = "#" + DateTime.Parse(pDateFrom[0].ToString()).ToString("MM/dd/yyyy", dtfi) + "#";
-            sql_date_to = "#" + DateTime.Parse(pDateTo[0].ToString()).ToString("MM/dd/yyyy", dtfi) + "#";
+            sql_date_from = "#" + DateTime.Parse(pDateFrom[0].ToString()).ToString("MM/dd/yyyy HH:mm:ss", dtfi) + "#";
+            sql_date_to = "#" + DateTime.Parse(pDateTo[0].ToString()).ToString("MM/dd/yyyy HH:mm:ss", dtfi) + "#";
         }
         else
         {
-            // For SQL Server the date goes in as yyyy-MM-dd inside CONVERT, for example
-            // CONVERT(DATETIME,'2024-02-03', 102).
+            // For SQL Server the date goes in as yyyy-MM-dd HH:mm:ss inside CONVERT, for example
+            // CONVERT(DATETIME,'2024-02-03 12:00:00', 102).
             System.Globalization.DateTimeFormatInfo dtfi = new System.Globalization.CultureInfo("en-US", false).DateTimeFormat;
-            sql_date_from = "CONVERT(DATETIME,'" + DateTime.Parse(pDateFrom[0].ToString()).ToString("yyyy-MM-dd", dtfi) + "', 102)";
-            sql_date_to = "CONVERT(DATETIME,'" + DateTime.Parse(pDateTo[0].ToString()).ToString("yyyy-MM-dd", dtfi) + "', 102)";
+            sql_date_from = "CONVERT(DATETIME,'" + DateTime.Parse(pDateFrom[0].ToString()).ToString("yyyy-MM-dd HH:mm:ss", dtfi) + "', 102)";
+            sql_date_to = "CONVERT(DATETIME,'" + DateTime.Parse(pDateTo[0].ToString()).ToString("yyyy-MM-dd HH:mm:ss", dtfi) + "', 102)";
         }
         
         string sqlStmt = "";

@@ -10,6 +10,14 @@ DROP TABLE IF EXISTS [QuotaPolicy];
 DROP TABLE IF EXISTS [BillCodes];
 DROP TABLE IF EXISTS [LDAP];
 DROP TABLE IF EXISTS [Log];
+DROP VIEW IF EXISTS [QR-Printers];
+DROP VIEW IF EXISTS [QR-Users];
+DROP VIEW IF EXISTS [QR-Billcodes];
+DROP VIEW IF EXISTS [QR-Pages];
+DROP VIEW IF EXISTS [QPrinters];
+DROP VIEW IF EXISTS [QUsers];
+DROP VIEW IF EXISTS [QBillcodes];
+DROP TABLE IF EXISTS [History];
 
 CREATE TABLE [Settings] ([Setting] TEXT PRIMARY KEY, [Value] TEXT);
 
@@ -49,16 +57,61 @@ CREATE TABLE [LDAP] ([SentinelField] TEXT PRIMARY KEY, [LDAPField] TEXT);
 CREATE TABLE [Log] ([ID] INTEGER PRIMARY KEY AUTOINCREMENT, [Type] INTEGER, [Code] INTEGER, [Event] TEXT,
   [Logged] DATETIME, [Info] TEXT);
 
+-- Print history, one row a job: [PageType] is a PrinterTypes ID, [Price] the price of one page, [Status] one of
+-- Printed, Copied, Scanned, Faxed, Deleted, Expired, Canceled, Error, Spooled, Held (the Reports page's status boxes).
+CREATE TABLE [History] ([JobID] INTEGER PRIMARY KEY AUTOINCREMENT, [User] TEXT, [DestinationPrinter] TEXT,
+  [BillCode] TEXT, [PageType] INTEGER, [Pages] INTEGER, [Copies] INTEGER, [Price] REAL, [Spooled] DATETIME,
+  [Released] DATETIME, [Printed] DATETIME, [Status] TEXT);
+
+-- Report views over History, with the user's organization, company, department and group from Users.
+CREATE VIEW [QR-Printers] AS SELECT h.[JobID], h.[DestinationPrinter] AS [Printer], h.[User], h.[BillCode],
+  t.[PrinterType] AS [PageType], h.[Pages], h.[Copies], h.[Price], h.[Price]*h.[Pages]*h.[Copies] AS [Cost],
+  h.[Spooled], h.[Released], h.[Printed], h.[Status], u.[Organization], u.[Company], u.[Department], u.[Group]
+  FROM [History] h LEFT JOIN [Users] u ON u.[User]=h.[User] LEFT JOIN [PrinterTypes] t ON t.[ID]=h.[PageType];
+
+CREATE VIEW [QR-Users] AS SELECT h.[JobID], h.[User], u.[Descr], h.[DestinationPrinter], h.[BillCode],
+  t.[PrinterType] AS [PageType], h.[Pages], h.[Copies], h.[Price], h.[Price]*h.[Pages]*h.[Copies] AS [Cost],
+  h.[Spooled], h.[Released], h.[Printed], h.[Status], u.[Organization], u.[Company], u.[Department], u.[Group]
+  FROM [History] h LEFT JOIN [Users] u ON u.[User]=h.[User] LEFT JOIN [PrinterTypes] t ON t.[ID]=h.[PageType];
+
+-- PBW, PCR, PCK, PCC, PSC, PCP: the job's cost when its printer type is 1, 2, 3, 4, 5, 6; PUN: any other type.
+CREATE VIEW [QR-Billcodes] AS SELECT h.[JobID], h.[BillCode], h.[User], h.[DestinationPrinter], h.[Pages], h.[Copies],
+  h.[Spooled], h.[Released], h.[Status], u.[Organization], u.[Company], u.[Department], u.[Group],
+  CASE WHEN h.[PageType] BETWEEN 1 AND 6 THEN 0.0 ELSE h.[Price]*h.[Pages]*h.[Copies] END AS [PUN],
+  CASE h.[PageType] WHEN 1 THEN h.[Price]*h.[Pages]*h.[Copies] ELSE 0.0 END AS [PBW],
+  CASE h.[PageType] WHEN 2 THEN h.[Price]*h.[Pages]*h.[Copies] ELSE 0.0 END AS [PCR],
+  CASE h.[PageType] WHEN 3 THEN h.[Price]*h.[Pages]*h.[Copies] ELSE 0.0 END AS [PCK],
+  CASE h.[PageType] WHEN 4 THEN h.[Price]*h.[Pages]*h.[Copies] ELSE 0.0 END AS [PCC],
+  CASE h.[PageType] WHEN 5 THEN h.[Price]*h.[Pages]*h.[Copies] ELSE 0.0 END AS [PSC],
+  CASE h.[PageType] WHEN 6 THEN h.[Price]*h.[Pages]*h.[Copies] ELSE 0.0 END AS [PCP]
+  FROM [History] h LEFT JOIN [Users] u ON u.[User]=h.[User];
+
+-- [Printed] here is the pages printed, [PGroup] that rounded up to tens, [PageType1] the PrinterTypes ID.
+CREATE VIEW [QR-Pages] AS SELECT h.[JobID], h.[Pages], h.[Copies], h.[Pages]*h.[Copies] AS [Printed],
+  ((h.[Pages]*h.[Copies]+9)/10)*10.0 AS [PGroup], h.[Price], t.[PrinterType] AS [PageType],
+  h.[Price]*h.[Pages]*h.[Copies] AS [Cost], h.[Released], h.[Status], h.[User], h.[DestinationPrinter], h.[BillCode],
+  h.[PageType] AS [PageType1], u.[Department], u.[Organization], u.[Company], u.[Group]
+  FROM [History] h LEFT JOIN [Users] u ON u.[User]=h.[User] LEFT JOIN [PrinterTypes] t ON t.[ID]=h.[PageType];
+
+CREATE VIEW [QPrinters] AS SELECT [DestinationPrinter] AS [Printer], COUNT(*) AS [Jobs], SUM([Pages]*[Copies]) AS [Pages],
+  SUM([Price]*[Pages]*[Copies]) AS [Cost] FROM [History] GROUP BY [DestinationPrinter];
+CREATE VIEW [QUsers] AS SELECT [User], COUNT(*) AS [Jobs], SUM([Pages]*[Copies]) AS [Pages],
+  SUM([Price]*[Pages]*[Copies]) AS [Cost] FROM [History] GROUP BY [User];
+CREATE VIEW [QBillcodes] AS SELECT [BillCode], COUNT(*) AS [Jobs], SUM([Pages]*[Copies]) AS [Pages],
+  SUM([Price]*[Pages]*[Copies]) AS [Cost] FROM [History] GROUP BY [BillCode];
+
 INSERT INTO [PrinterTypes] VALUES (1, 'B/W Print'), (2, 'Color Print'), (3, 'B/W Copy'), (4, 'Color Copy'),
   (5, 'Scan'), (6, 'Fax'), (7, 'Large Format');
 
-INSERT INTO [QuotaPolicy] ([QuotaPolicyName], [LastUpdateDate], [DayOfMonth], [EachMonths]) VALUES ('Default', '2026-01-01', 1, 1);
+-- "None" is the policy without limits (the QuotaPolicy setting's seed); "Default" names no row: the pages take it for the setting's policy.
+INSERT INTO [QuotaPolicy] ([QuotaPolicyName], [LastUpdateDate], [DayOfMonth], [EachMonths]) VALUES ('None', '2026-01-01', 1, 1);
 
 INSERT INTO [Settings] ([Setting], [Value]) VALUES
   ('SMTPServer', '127.0.0.1'), ('SMTPPort', '2525'), ('Email', 'admin@print.test'), ('FromEmail', 'printing@print.test'),
   ('EmailLog', '0'), ('LicenseCode', ''), ('ClusterName', ''), ('QuotaPolicy', 'None'), ('PrintOption', '0'),
   ('UdpPort', '7001'), ('AutoSync', '0'), ('LDAPSync', '0'), ('DbSync', '0'), ('ComplexSync', '0'), ('RandomSync', '0'),
-  ('ADDomain', ''), ('ADUserName', ''), ('ADPass', ''), ('ADCardCodeKey', ''),
+  ('ADDomain', '127.0.0.1:3890/dc=example,dc=com'), ('ADUserName', 'cn=sync,dc=example,dc=com'),
+  ('ADPass', 'U3luYy1QYXNzMQ=='), ('ADCardCodeKey', 'employeeID'),
   ('DbConnectionString', ''), ('DbTblName', ''), ('DbUserName', ''), ('DbCardCodeField', ''),
   ('DbFirstNameField', ''), ('DbLastNameField', ''),
   ('RemoveAfterHours', '24'), ('ClearHistoryAfterDays', '365'), ('ClearLogAfterDays', '90'), ('ReadCharsFromCard', '0'),
@@ -74,3 +127,6 @@ INSERT INTO [Settings] ([Setting], [Value]) VALUES
   ('ShowTimeOnListJobs', '0'), ('MonitorResetComTcp', '0'), ('DisablePrintingOnPrinterError', '0'),
   ('AllowKeypadReleasebyCardId', '0'), ('SupportMultiServers', '0'), ('RemoveLeftSymbolsFromUserName', '0'),
   ('CheckDBBillCodeUser', '0'), ('UnderstandIso7Bit', '0'), ('GenerateTempCardByExternalDll', '0');
+
+-- Directory attributes the full sync copies into Users columns (the directory stand-in is stubs/ldap).
+INSERT INTO [LDAP] ([LDAPField], [SentinelField]) VALUES ('mail', 'Mail'), ('company', 'Company'), ('department', 'Department');
