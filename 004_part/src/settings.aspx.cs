@@ -775,7 +775,9 @@ public partial class Settings : System.Web.UI.Page
             cmd.ExecuteNonQuery();
 
 
-            if (Menu2.SelectedItem != null)
+            // Mono's Menu keeps Menu2's item selected after a Menu1 click (the menu handlers cannot clear
+            // it there), so the item counts only while its view is the one shown.
+            if (Menu2.SelectedItem != null && MultiView1.ActiveViewIndex == int.Parse(Menu2.SelectedItem.Value))
             {
                 if (Menu2.SelectedItem.Text == "Auto Sync")
                 {
@@ -1762,7 +1764,7 @@ public partial class Settings : System.Web.UI.Page
             myCom.Parameters.AddWithValue("@QuotaPolicyName", ddlEditQuotaPolicy.SelectedValue.ToString());
             myCom.ExecuteNonQuery();
 
-            if (!strQuotaPolicy.Equals("None"))
+            if (!sDefaultGroup.Equals("None"))
             {
                 mySql = "UPDATE [Users] SET [QuotaPolicy]=? WHERE [QuotaPolicy]= ?;";
             }
