@@ -2,7 +2,16 @@
 # Arguments go to the xunit runner, e.g. -class SendEmailTests.
 set -e
 . "$(dirname "$0")/env.sh"
-bash "$ROOT/scripts/build.sh"
+if [ -z "$IN_TEST_NETNS" ]; then
+  bash "$ROOT/scripts/build.sh"
+  # The services and tests run in a network namespace with loopback alone, where this host's address, to which
+  # the pages send their UDP datagrams, is 127.0.0.1.
+  IN_TEST_NETNS=1 exec unshare -n bash "$0" "$@"
+fi
+ip link set lo up
+# Directory and print servers left by an earlier run are in another namespace, out of reach: stop them.
+old="$ROOT/stubs/cups/cupsd.conf|$ROOT/.run/ldap/slapd.conf"
+pkill -f "$old" && for i in $(seq 50); do pgrep -f "$old" >/dev/null || break; sleep 0.2; done
 bash "$ROOT/scripts/start-site.sh"
 bash "$ROOT/scripts/start-ldap.sh"
 runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)

@@ -9,7 +9,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // Devices.aspx, DeviceViewInsert and DeviceViewEdit through HTTP against the started site, and the "cmd02:" datagrams
-// the pages send to UDP 7001 of the address this host's name resolves to (the code's target).
+// the pages send to UDP 7001 of this host's address (127.0.0.1 in the tests' network namespace, scripts/test.sh).
 public class DevicesTests : IDisposable
 {
     const string Edit = "DeviceViewEdit.aspx?IPAddress=10.0.0.5&Printer=Office-BW&PrinterType=2";
@@ -19,9 +19,7 @@ public class DevicesTests : IDisposable
     {
         Env.ResetDb();
         Env.Exec("INSERT INTO [Users] ([User],[Admin]) VALUES ('alice',1),('bob',0),('carol',0)");
-#pragma warning disable 618
-        udp = new UdpClient(new IPEndPoint(Dns.GetHostByName(Dns.GetHostName()).AddressList[0], 7001));
-#pragma warning restore 618
+        udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, 7001));
         udp.Client.ReceiveTimeout = 1000;   // the pages send before they answer
     }
 

@@ -299,11 +299,8 @@ public class SettingsTests
     [Fact]
     public void NewLicenceCodeIsSentToThisHostAndTheStoredCodeStays()
     {
-#pragma warning disable 618
-        IPAddress host = Dns.GetHostByName(Dns.GetHostName()).AddressList[0];
-#pragma warning restore 618
         Env.SetSetting("LicenseCode", "OLD-1");
-        using (UdpClient listener = new UdpClient(new IPEndPoint(host, 7001)))
+        using (UdpClient listener = new UdpClient(new IPEndPoint(IPAddress.Loopback, 7001)))
         {
             listener.Client.ReceiveTimeout = 10000;
             Browser b = Open();
