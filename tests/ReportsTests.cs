@@ -94,7 +94,7 @@ public class ReportsTests
             { "RepDate", "rdoRDCustom" }, { "txtRDFrom", "2026-03-01" }, { "txtRDTo", "2026-03-01" },
             { "chkRS1", "on" }, { "chkPrinterType1", "on" }, { "chkPrinterType3", "on" } });
         Assert.Contains("<h3 class=\"report-name\">SumUser2.rpt</h3>", b.Html);
-        Assert.Contains("<tr><th>pPrinterTypes</th><td>B/W Print; B/W Copy</td></tr>", b.Html);
+        Assert.Contains("<tr><th>pPrinterTypes</th><td>B/W; Copy</td></tr>", b.Html);
         Assert.Equal(new[] { "bob" }, Column(b.Html, 1));
     }
 
@@ -161,7 +161,7 @@ public class ReportsTests
         Job("bob", "P1", "B1", 2, 3, "2026-03-01 10:00:00");
         dsReports._QR_PagesRow page = (dsReports._QR_PagesRow)Rds(4).Rows[0];
         Assert.Equal(3, page.Printed);
-        Assert.Equal("Color Print", page.PageType);
+        Assert.Equal("Color", page.PageType);
         Assert.Equal(1.5m, page.Cost);
         Assert.Equal("Support", page.Department);
         DataRow bill = Rds(3).Rows[0];

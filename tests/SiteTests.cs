@@ -71,7 +71,7 @@ public class SiteTests
         Browser b = new Browser(@"CORP\bob");
         b.Get("UserPreferences.aspx");
         Assert.Equal("bob", Span(b.Html, "LblUserName"));
-        Assert.Equal("B/W Print : 50\nB/W Copy : 20\n", Span(b.Html, "lblQuota"));
+        Assert.Equal("B/W : 50\nCopy : 20\n", Span(b.Html, "lblQuota"));
         Assert.Matches("<span id=\"lblUserMsg\" style=\"color:Red;\">Quota low</span>", b.Html);
         Assert.Contains("url('bkgnd-3.png')", b.Html);
     }

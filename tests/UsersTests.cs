@@ -100,7 +100,7 @@ public class UsersTests
         b.Get("UserViewInsert.aspx");
         Submit(b, "Add", "User", "bob", "Card ID", "B1", "Description", "Bob B", "Mail", "bob@print.test",
             "ddlPrintOption", "1", "chkTrack", "on", "ddlWebRelease", "1", "ddlSecretary", "alice", "txtUsrMsg", "Hi",
-            "txtMaxPagesToConfirm", "12", "B/W Print Limit", "40");
+            "txtMaxPagesToConfirm", "12", "B/W Limit", "40");
         Assert.EndsWith("/Users.aspx", b.Url);
         Assert.Equal("Bob B|B1|bob@print.test|1|0|1|1|0|alice|Hi|12|Default|40|",
             Cols("bob", "[Descr],[CardID],[Mail],[PrintOption],[Admin],[Track],[WebRelease],[KeypadRelease],[Secretary],[Msg],[MaxPagesToConfirm],[QuotaPolicy],[Limit1],[Limit2]"));
@@ -155,7 +155,7 @@ public class UsersTests
         Env.SetSetting("QuotaPolicy", setting);
         Browser b = Admin();
         b.Get("UserViewInsert.aspx");
-        Submit(b, "Add", "User", "bob", "Card ID", "B1", "ddlQuotaPolicy", policy, "ChkUpdateLimitsNow", "on", "B/W Print Limit", "40");
+        Submit(b, "Add", "User", "bob", "Card ID", "B1", "ddlQuotaPolicy", policy, "ChkUpdateLimitsNow", "on", "B/W Limit", "40");
         Assert.Equal(policy + "|" + limits, Cols("bob", "[QuotaPolicy],[Limit1],[Limit2],[Limit3],[Limit4]"));
     }
 
@@ -171,7 +171,7 @@ public class UsersTests
         Assert.Contains("id=\"UserDetailsView_chkTrack\" type=\"checkbox\" name=\"UserDetailsView$chkTrack\" checked", b.Html);
         Submit(b, "Update", "Description", "New", "Card ID", "B2", "Group", "G", "chkAdmin", "on", "chkTrack", null,
             "ddlKeypadRelease", "1", "ddlSecretary", "", "ddlAlternateUser", "alice", "Message", "new", "Force bill code", "3",
-            "ddlQuotaPolicy", "Gold", "B/W Print", "7");
+            "ddlQuotaPolicy", "Gold", "B/W", "7");
         Assert.EndsWith("/Users.aspx", b.Url);
         Assert.Equal("New|B2|G|1|1|0|1|1||alice|new|3|Gold|7",
             Cols("bob", "[Descr],[CardID],[Group],[PrintOption],[Admin],[Track],[WebRelease],[KeypadRelease],[Secretary],[AlternateUser],[Msg],[ForceBillCode],[QuotaPolicy],[Limit1]"));
@@ -195,7 +195,7 @@ public class UsersTests
         Env.Exec("UPDATE [Users] SET [Limit1]=100, [Limit2]=10, [Limit4]=9 WHERE [User]='alice'");
         Browser b = Admin();
         b.Get("UserViewEdit.aspx?User=alice&PrintOption=");
-        Submit(b, "Update", "ddlQuotaPolicy", "Gold", "ChkUpdateLimitsNow", "on", "B/W Print", "7");
+        Submit(b, "Update", "ddlQuotaPolicy", "Gold", "ChkUpdateLimitsNow", "on", "B/W", "7");
         Assert.Equal("500|40|5|", Cols("alice", "[Limit1],[Limit2],[Limit3],[Limit4]"));
     }
 
@@ -209,7 +209,7 @@ public class UsersTests
         Env.Exec("UPDATE [Users] SET [Limit1]=100, [Limit2]=10 WHERE [User]='alice'");
         Browser b = Admin();
         b.Get("UserViewEdit.aspx?User=alice&PrintOption=");
-        Submit(b, "Update", "ddlQuotaPolicy", policy, "ChkUpdateLimitsNow", "on", "B/W Print", "7");
+        Submit(b, "Update", "ddlQuotaPolicy", policy, "ChkUpdateLimitsNow", "on", "B/W", "7");
         Assert.Equal(limits, Cols("alice", "[Limit1],[Limit2]"));
     }
 }

@@ -100,7 +100,7 @@ CREATE VIEW [QUsers] AS SELECT [User], COUNT(*) AS [Jobs], SUM([Pages]*[Copies])
 CREATE VIEW [QBillcodes] AS SELECT [BillCode], COUNT(*) AS [Jobs], SUM([Pages]*[Copies]) AS [Pages],
   SUM([Price]*[Pages]*[Copies]) AS [Cost] FROM [History] GROUP BY [BillCode];
 
-INSERT INTO [PrinterTypes] VALUES (1, 'B/W Print'), (2, 'Color Print'), (3, 'B/W Copy'), (4, 'Color Copy'),
+INSERT INTO [PrinterTypes] VALUES (1, 'B/W'), (2, 'Color'), (3, 'Copy'), (4, 'Color Copy'),
   (5, 'Scan'), (6, 'Fax'), (7, 'Large Format');
 
 -- "None" is the policy without limits (the QuotaPolicy setting's seed); "Default" names no row: the pages take it for the setting's policy.
