@@ -14,7 +14,7 @@ old="$ROOT/stubs/cups/cupsd.conf|$ROOT/.run/ldap/slapd.conf"
 pkill -f "$old" && for i in $(seq 50); do pgrep -f "$old" >/dev/null || break; sleep 0.2; done
 bash "$ROOT/scripts/start-site.sh"
 bash "$ROOT/scripts/start-ldap.sh"
-runner=$(ls -d ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48)
+runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48)
 set +e
 mono "$runner/xunit.console.exe" "$ROOT/tests/bin/Tests.dll" -noshadow -xml "$ROOT/.run/results.xml" "$@"
 rc=$?
