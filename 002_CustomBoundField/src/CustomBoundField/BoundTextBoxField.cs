@@ -89,6 +89,9 @@ namespace CustomBoundField
         {
             base.OnDataBindField(sender, e);
             Control ctrl = (Control)sender;
+            // Mono raises the binding on the DataControlFieldCell that holds the edit TextBox, not on the TextBox.
+            if (ctrl is DataControlFieldCell && ctrl.Controls.Count > 0)
+                ctrl = ctrl.Controls[0];
 
             if (ctrl is TextBox)
             {
