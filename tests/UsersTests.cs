@@ -6,7 +6,7 @@ using System.Net;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Users.aspx, UserViewInsert.aspx, UserViewEdit.aspx and Log.aspx through HTTP against the started site.
+// Users.aspx, UserViewInsert.aspx, UserViewEdit.aspx, Log.aspx and the CustomBoundField.aspx example through HTTP against the started site.
 public class UsersTests
 {
     public UsersTests()
@@ -62,13 +62,16 @@ public class UsersTests
     [Fact]
     public void UsersPageListsUsersWithTheirEditLinksAndTheAddLink()
     {
-        Env.Exec("INSERT INTO [Users] ([User],[CardID],[PrintOption]) VALUES ('bob','B1',1)");
+        Env.Exec("INSERT INTO [Users] ([User],[CardID],[PrintOption]) VALUES ('bob','B1',1),('r&d','R1',0)");
         Browser b = Admin();
         b.Get("Users.aspx");
-        Assert.Contains("href=\"UserViewEdit.aspx?User=bob&amp;PrintOption=1\"", b.Html);
-        Assert.Contains("href=\"UserViewEdit.aspx?User=alice&amp;PrintOption=\"", b.Html);
+        Assert.Contains("href='UserViewEdit.aspx?User=bob&amp;PrintOption=1'", b.Html);
+        Assert.Contains("href='UserViewEdit.aspx?User=alice&amp;PrintOption='", b.Html);
         Assert.Contains("href=\"UserViewInsert.aspx\"", b.Html);
         Assert.Contains("<td>B1</td>", b.Html);
+        b.Get(WebUtility.HtmlDecode(Regex.Match(b.Html, "href='(UserViewEdit.aspx\\?User=r[^']*)'").Groups[1].Value));
+        Assert.Contains("value=\"r&amp;d\"", b.Html);
+        Assert.Contains("value=\"Update\"", b.Html);
     }
 
     [Fact]
@@ -211,5 +214,29 @@ public class UsersTests
         b.Get("UserViewEdit.aspx?User=alice&PrintOption=");
         Submit(b, "Update", "ddlQuotaPolicy", policy, "ChkUpdateLimitsNow", "on", "B/W", "7");
         Assert.Equal(limits, Cols("alice", "[Limit1],[Limit2]"));
+    }
+
+    [Fact]
+    public void ExampleEditBoxTakesTheFieldSettingsAndUpdateStoresTheText()
+    {
+        Browser b = Admin();
+        b.Get("CustomBoundField.aspx");
+        b.Post(new Dictionary<string, string> { { "__EVENTARGUMENT", "Edit$0" } }, "gvUsers");
+        Match box = Regex.Match(b.Html, "<textarea cols=\"40\" rows=\"3\" wrap=\"off\" name=\"([^\"]*)\"");
+        Assert.True(box.Success);
+        b.Post(new Dictionary<string, string> { { box.Groups[1].Value, "Line 1\r\nLine 2" } },
+            Regex.Match(b.Html, @"__doPostBack\(&#39;([^&]*)&#39;,&#39;&#39;\)"">Update").Groups[1].Value);
+        Assert.Equal("Line 1\r\nLine 2", Cols("alice", "[Descr]"));
+    }
+
+    [Fact]
+    public void ExampleLinkColumnRaisesTheRowCommandWithTheColumnName()
+    {
+        Browser b = Admin();
+        b.Get("CustomBoundField.aspx");
+        Match link = Regex.Match(b.Html, @"onclick=""return confirm\(&#39;Notify this user\?&#39;\);"" href=""javascript:__doPostBack\(&#39;([^&]*)&#39;,&#39;&#39;\)"" style=""color:Green;"">Notify</a>");
+        Assert.True(link.Success);
+        b.Post(new Dictionary<string, string>(), link.Groups[1].Value);
+        Assert.Contains("<span id=\"lblCommand\">Notify</span>", b.Html);
     }
 }

@@ -21,8 +21,11 @@
         <p><asp:HyperLink ID="lnkAdd" runat="server" NavigateUrl="~/UserViewInsert.aspx" Text="Add user" /></p>
         <asp:GridView ID="gvUsers" runat="server" DataSourceID="dsUsers" AutoGenerateColumns="true" EmptyDataText="No users.">
             <Columns>
-                <asp:HyperLinkField Text="Edit" DataNavigateUrlFields="User,PrintOption"
-                    DataNavigateUrlFormatString="UserViewEdit.aspx?User={0}&amp;PrintOption={1}" />
+                <asp:TemplateField>
+                    <ItemTemplate>
+                        <a href='UserViewEdit.aspx?User=<%# HttpUtility.UrlEncode(Eval("User").ToString()) %>&amp;PrintOption=<%# Eval("PrintOption") %>'>Edit</a>
+                    </ItemTemplate>
+                </asp:TemplateField>
             </Columns>
         </asp:GridView>
         <asp:SqlDataSource ID="dsUsers" runat="server" ProviderName="OleDbStandIn"
