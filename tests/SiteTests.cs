@@ -49,8 +49,8 @@ public class SiteTests
         Browser b = new Browser(@"CORP\alice");
         b.Get("default.aspx");
         Assert.Equal("alice", AdminCookie(b).Value);
-        b.Get("UserPreferences.aspx");
         foreach (string page in AdminPages) Assert.Contains("href=\"" + page + "\"", b.Html);
+        b.Get("UserPreferences.aspx");
         Assert.Contains("url('bkgnd-9.png')", b.Html);
     }
 

@@ -9,7 +9,10 @@
         dsAdmin.SelectParameters["User"].DefaultValue = user;
         System.Data.DataView dv = (System.Data.DataView)dsAdmin.Select(DataSourceSelectArguments.Empty);
         if (dv.Count > 0 && dv[0][0].ToString() == "1")
+        {
             Response.Cookies.Add(new HttpCookie("Admin", user));
+            Request.Cookies.Add(new HttpCookie("Admin", user));   // Mono's Request.Cookies doesn't hold what Response.Cookies adds; the menu reads it
+        }
     }
 </script>
 <!DOCTYPE html>
