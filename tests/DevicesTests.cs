@@ -87,6 +87,7 @@ public class DevicesTests : IDisposable
     public void InsertStoresTheDeviceWithPricesAndUsersAndSendsCmd02()
     {
         Browser b = Admin("DeviceViewInsert.aspx");
+        Assert.Contains("pattern=\"\\d{0,9}\" title=\"Max pages to confirm must be a number.\"", b.Html);
         Post(b, "ddlPrinters", "ddlPrinters", "Office-BW");
         Assert.Equal("socket://127.0.0.1:9100", Input(b, "TxtPortName"));
         Post(b, "Insert", "txtIPAddress", "10.0.0.5", "txtLocation", "Floor 1", "txtDescription", "B/W laser", "ddlPrinterTypes", "2",

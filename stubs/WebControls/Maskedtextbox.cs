@@ -47,6 +47,7 @@ namespace Extendedtextbox
         protected override void Render(HtmlTextWriter writer)
         {
             unchecked_ = true;
+            if (Mask != "") { Attributes["pattern"] = Mask; Attributes["title"] = MaskMessage; }   // the mask for the browser too
             try { base.Render(writer); }
             finally { unchecked_ = false; }
         }
