@@ -1,3 +1,4 @@
 # Re-creates the shared database from schema.sql.
 . "$(dirname "$0")/env.sh"
-sqlite3 "$DB" < "$ROOT/web/App_Data/schema.sql"
+# Waits for a lock that the site may still hold, as the tests' own connections do (Default Timeout=30).
+sqlite3 -cmd ".timeout 30000" "$DB" < "$ROOT/web/App_Data/schema.sql"
