@@ -28,7 +28,8 @@ public class DirectoryTests
     [Fact]
     public void FullSyncAddsTheDirectoryUsersThatHaveACard()
     {
-        string printed = Env.RunExe(Full, "");
+        string printed;
+        Assert.Equal(0, Env.Run("mono", "\"" + Path.Combine(Env.Root, Full) + "\"", out printed));
         Assert.Equal("1001||alice@example.com|Example Ltd|Finance", Row("alice"));
         Assert.Equal("1002||||", Row("adam"));
         Assert.Equal("1003||bob@example.com||", Row("bob"));

@@ -183,6 +183,8 @@ namespace ADGetFullListUsers
                         try
                         {
                             r = d.FindOne();
+                            // Each search opens its own LDAP connection; closing it here keeps dozens from failing in their finalizers at exit.
+                            d.Dispose();
                         }catch(Exception e)
                         {
                             InfoStr = e.Message;
@@ -418,6 +420,8 @@ namespace ADGetFullListUsers
             {
                 // This closes the shared entry after each letter. The next GetAllUsers call builds
                 // a fresh one through GetDirectoryEntry.
+                // Closes the searcher's LDAP connection, which would otherwise fail in its finalizer at exit.
+                d.Dispose();
                 de.Close();
             }
 
