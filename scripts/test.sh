@@ -15,8 +15,12 @@ pkill -f "$old" && for i in $(seq 50); do pgrep -f "$old" >/dev/null || break; s
 bash "$ROOT/scripts/start-site.sh"
 bash "$ROOT/scripts/start-ldap.sh"
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48)
+# Without an app domain nothing is unloaded after the tests (Mono's unload can hang the runner), but the runner's
+# folder and config file are the tests' own: run a copy in tests/bin with Tests.dll.config as its config.
+cp "$runner"/xunit.console.exe "$runner"/xunit.runner.*.dll "$ROOT/tests/bin/"
+cp "$ROOT/tests/bin/Tests.dll.config" "$ROOT/tests/bin/xunit.console.exe.config"
 set +e
-mono "$runner/xunit.console.exe" "$ROOT/tests/bin/Tests.dll" -noshadow -xml "$ROOT/.run/results.xml" "$@"
+mono "$ROOT/tests/bin/xunit.console.exe" "$ROOT/tests/bin/Tests.dll" -noappdomain -xml "$ROOT/.run/results.xml" "$@"
 rc=$?
 set -e
 python3 - "$ROOT/.run/results.xml" <<'PY'
