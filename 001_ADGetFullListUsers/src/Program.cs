@@ -421,7 +421,7 @@ namespace ADGetFullListUsers
                 // This closes the shared entry after each letter. The next GetAllUsers call builds
                 // a fresh one through GetDirectoryEntry.
                 // Closes the searcher's LDAP connection, which would otherwise fail in its finalizer at exit.
-                d.Dispose();
+                try { d.Dispose(); } catch { }
                 de.Close();
             }
 
