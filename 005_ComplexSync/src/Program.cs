@@ -210,11 +210,11 @@ namespace ComplexSync
                 Console.WriteLine(ex.Message + "  : " + szCmdString);
             }
 
-            // reader stays null when opening or executing fails. The close step swallows that
-            // exception, and res is still returned as "".
+            // reader stays null when opening or executing fails; the connection is closed then
+            // too, and res is still returned as "".
             try
             {
-                reader.Close();
+                if (reader != null) reader.Close();
                 sentinelDBConn.Close();
             }
             catch
@@ -254,9 +254,9 @@ namespace ComplexSync
         private static void GetSettings() //local db
         {
             RegistryKey registryKey = Registry.LocalMachine;
-            // The key is opened writable. It must exist, because the next line reads from it
+            // The key is only read. It must exist, because the next line reads from it
             // directly.
-            registryKey = registryKey.OpenSubKey("SOFTWARE\\Sentinel\\Settings", true);
+            registryKey = registryKey.OpenSubKey("SOFTWARE\\Sentinel\\Settings");
 
             strSettingConn = registryKey.GetValue("DbConnectionString").ToString();
             try
@@ -271,10 +271,10 @@ namespace ComplexSync
             }
             registryKey.Close();
 
-            // The timestamp function is chosen from the settings connection string. A string
-            // ending in ".mdb" gets NOW() and anything else gets GETDATE(). sDate is pasted into
+            // The timestamp function is chosen from the settings connection string. An Access
+            // one (see IsAccess) gets NOW() and anything else gets GETDATE(). sDate is pasted into
             // every log INSERT, so GetSettings must run before any logging.
-            if (strSettingConn.EndsWith(".mdb"))
+            if (IsAccess(strSettingConn))
                 sDate = "NOW()";
             else
                 sDate = "GETDATE()";
@@ -399,7 +399,8 @@ namespace ComplexSync
             {
                 Console.WriteLine(ex.Message);
                 sentinelDBConn.Close();
-                return;
+                // Without its settings the program cannot search or write: it stops here.
+                Environment.Exit(1);
             }
             sentinelDBConn.Close();
         }
@@ -422,11 +423,11 @@ namespace ComplexSync
         }
 
         /// <summary>
-        /// Returns true when ".mdb" appears anywhere in the string, not only at the end.
+        /// Returns true when ".mdb" or ".accdb" appears anywhere in the string, not only at the end.
         /// </summary>
         public static bool IsAccess(string strconn)
         {
-            if (strconn.Contains(".mdb") == true)
+            if (strconn.Contains(".mdb") == true || strconn.Contains(".accdb") == true)
                 return true;
             else
                 return false;
