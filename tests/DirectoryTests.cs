@@ -84,6 +84,17 @@ public class DirectoryTests
     }
 
     [Fact]
+    public void FullSyncReadsSettingsFoundOnlyUnderThe32BitNode()
+    {
+        string software = Path.Combine(Env.Root, ".run", "registry", "LocalMachine", "software"), wow = Path.Combine(software, "wow6432node");
+        Directory.CreateDirectory(wow);
+        Directory.Move(Path.Combine(software, "sentinel"), Path.Combine(wow, "sentinel"));
+        try { Env.RunExe(Full, ""); }
+        finally { Directory.Move(Path.Combine(wow, "sentinel"), Path.Combine(software, "sentinel")); Directory.Delete(wow); }
+        Assert.Equal(3L, Env.Scalar("SELECT COUNT(*) FROM [Users]"));
+    }
+
+    [Fact]
     public void FullSyncDeletesUsersGoneFromTheDirectoryUnlessExcepted()
     {
         Env.Exec("INSERT INTO [Users]([User],[CardID],[Exception]) VALUES ('gone','5',0),('kept','6',1)");

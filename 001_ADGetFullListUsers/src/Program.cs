@@ -522,15 +522,14 @@ namespace ADGetFullListUsers
             try
             {
                 rk = Registry.LocalMachine;
-                // The key is opened for write access. If the 64-bit path throws, this falls back
-                // to the Wow6432Node path. If OpenSubKey simply returns null, rk stays null and
-                // the GetValue call below throws outside any catch.
-                rk = rk.OpenSubKey("SOFTWARE\\Sentinel\\Settings", true);
+                // The key is only read. When the 64-bit path is missing (null) or throws, this
+                // falls back to the Wow6432Node path.
+                rk = rk.OpenSubKey("SOFTWARE\\Sentinel\\Settings") ?? rk.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings");
             }
             catch (Exception e)
             {
                 rk = Registry.LocalMachine;
-                rk = rk.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings", true);
+                rk = rk.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings");
             }
                 strSettingConn= rk.GetValue("DbConnectionString").ToString();
                 try
