@@ -84,6 +84,15 @@ public class DirectoryTests
     }
 
     [Fact]
+    public void FullSyncFillsTheCardOfAUserRowWithoutOne()
+    {
+        Env.Exec("INSERT INTO [Users]([User],[CardID]) VALUES ('bob','')");
+        Env.RunExe(Full, "");
+        Assert.Equal("1003|Bob Clark|||", Row("bob"));
+        Assert.Contains("5008|User was successfully updated|User = bob OldCardId =  NewCardID= 1003", Log());
+    }
+
+    [Fact]
     public void FullSyncReadsSettingsFoundOnlyUnderThe32BitNode()
     {
         string software = Path.Combine(Env.Root, ".run", "registry", "LocalMachine", "software"), wow = Path.Combine(software, "wow6432node");

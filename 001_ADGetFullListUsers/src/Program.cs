@@ -312,11 +312,11 @@ namespace ADGetFullListUsers
                        
                         if (sCardId.Length>0)
                         {
-                            // Looks up the stored card code for this account. An empty result
-                            // means either no row exists or the stored CardID is blank, and both
-                            // cases take the insert branch below.
+                            // Looks up the stored card code for this account. Only an account
+                            // with no row at all takes the insert branch; a row with a blank
+                            // CardID is updated below.
                             X = GetFromDB(strSettingConn, "SELECT * FROM [Users] WHERE [User]=?", "CardID", sSam);
-                            if (X.Length==0)
+                            if (GetFromDB(strSettingConn, "SELECT COUNT(*) AS [N] FROM [Users] WHERE [User]=?", "N", sSam) == "0")
                             {
                                 InsertFields = "INSERT INTO [Users]([User],[CardID]";
                                 InsertValues = ") VALUES(?,?";
