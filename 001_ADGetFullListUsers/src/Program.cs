@@ -176,9 +176,8 @@ namespace ADGetFullListUsers
                     // Any other value keeps the user even if the account no longer exists.
                     if (sVal == "0")
                     {
-                        // FindOne can throw. In that case r keeps its value from the previous row,
-                        // so this row's delete decision depends on the last successful lookup. For
-                        // the first row that value is null.
+                        // FindOne can throw. In that case this row is skipped, so a failed lookup
+                        // never deletes a user.
                         d.Filter = "(&(objectClass=user)(sAMAccountName=" + EscapeLdapFilter(sSam) + "))";
                         try
                         {
@@ -189,6 +188,7 @@ namespace ADGetFullListUsers
                         {
                             InfoStr = e.Message;
                             Console.WriteLine("Delete Function" + e.Message);
+                            continue;
                         }
                         
                         if (r == null)
