@@ -253,7 +253,8 @@ namespace ADGetFullListUsers
                 string sCardId;
                 string sDescp;
 
-                foreach (SearchResult rr in d.FindAll())
+                using (SearchResultCollection all = d.FindAll())
+                foreach (SearchResult rr in all)
                 {
                     sSam = "";
                     try
@@ -549,8 +550,8 @@ namespace ADGetFullListUsers
             
 
             // The date function used in the Log inserts is chosen by provider: NOW() for Access
-            // (.mdb) and GETDATE() otherwise. The same .mdb test drives IsAccess.
-            if (strSettingConn.Contains(".mdb"))
+            // (.mdb or .accdb) and GETDATE() otherwise, by the same test as IsAccess.
+            if (IsAccess())
             {
                 sDate = "NOW()";
             }
@@ -627,7 +628,7 @@ namespace ADGetFullListUsers
 
         private static Boolean IsAccess()
         {
-            if (strSettingConn.Contains(".mdb"))
+            if (strSettingConn.Contains(".mdb") || strSettingConn.Contains(".accdb"))
             {
                 return true;
             }
@@ -696,9 +697,9 @@ namespace ADGetFullListUsers
             }
             try
             {
-                // objRS stays null when Open or ExecuteReader throws. The resulting exception is
-                // swallowed here, and the connection is not closed in that case.
-                objRS.Close();
+                // objRS stays null when Open or ExecuteReader throws; the connection is closed
+                // then too.
+                if (objRS != null) objRS.Close();
                 objConn.Close();
             }
             catch { }
@@ -734,9 +735,9 @@ namespace ADGetFullListUsers
             }
             try
             {
-                // This follows the same rule as the other overload: if the reader was never
-                // created, the close is skipped silently.
-                objRS.Close();
+                // This follows the same rule as the other overload: the reader is closed when it
+                // was created, and the connection either way.
+                if (objRS != null) objRS.Close();
                 objConn.Close();
             }
             catch { }
