@@ -33,11 +33,12 @@ public class DBConnection
                 if (!_dbConn.Contains("Provider"))
                     _dbConn = DecryptConnectionString(oldConn);
                 // The test open throws away any failure, so a bad string is still cached and
-                // returned. The opened connection is never closed here.
+                // returned.
                 try
                 {
                     OleDbConnection cn = new OleDbConnection(_dbConn);
                     cn.Open();
+                    cn.Close();
                 }
                 catch (Exception)
                 {
@@ -82,25 +83,29 @@ public class DBConnection
     {
         get
         {
-            RegistryKey regkey;
+            RegistryKey regkey = null;
             try
             {
                 regkey = Registry.LocalMachine;
-                regkey = regkey.OpenSubKey(@"SOFTWARE\Sentinel\Settings", true);
+                regkey = regkey.OpenSubKey(@"SOFTWARE\Sentinel\Settings");
                 strExePath = regkey.GetValue("ExePath").ToString();
                 regkey.Close();
             }
             catch (Exception)
             {
+                if (regkey != null)
+                    regkey.Close();
                 try
                 {
                     regkey = Registry.LocalMachine;
-                    regkey = regkey.OpenSubKey(@"SOFTWARE\Wow6432Node\Sentinel\Settings", true);
+                    regkey = regkey.OpenSubKey(@"SOFTWARE\Wow6432Node\Sentinel\Settings");
                     strExePath = regkey.GetValue("ExePath").ToString();
                     regkey.Close();
                 }
                 catch (Exception)
                 {
+                    if (regkey != null)
+                        regkey.Close();
                 }
             }
 
@@ -119,8 +124,14 @@ public class DBConnection
         OleDbCommand cmd = new OleDbCommand("UPDATE [Settings] SET [Value]=? WHERE [Setting]=?;", conn);
         cmd.Parameters.AddWithValue("@Value", value ?? "");
         cmd.Parameters.AddWithValue("@Setting", Setting ?? "");
-        cmd.ExecuteNonQuery();
-        conn.Close();
+        try
+        {
+            cmd.ExecuteNonQuery();
+        }
+        finally
+        {
+            conn.Close();
+        }
     }
 
     /// <summary>
@@ -142,25 +153,31 @@ public class DBConnection
     }
 
     /// <summary>
-    /// Reads only the schema of the table. The match compares fieldName against every property of
-    /// every column row, not only the column name.
+    /// Reads only the schema of the table and compares fieldName with each column's name.
     /// </summary>
     public static bool IsFiledExist(string inTable, string fieldName)
     {
         OleDbConnection objConnection = new OleDbConnection(ConnectionString);
         objConnection.Open();
         OleDbCommand command = new OleDbCommand("SELECT * FROM [" + inTable.Replace("]", "]]") + "]", objConnection);
-        System.Data.OleDb.OleDbDataReader reader = command.ExecuteReader();
+        System.Data.DataTable schema;
+        try
+        {
+            System.Data.OleDb.OleDbDataReader reader = command.ExecuteReader();
 
-        System.Data.DataTable schema = reader.GetSchemaTable();
-        reader.Close();
-        objConnection.Close();
+            schema = reader.GetSchemaTable();
+            reader.Close();
+        }
+        finally
+        {
+            objConnection.Close();
+        }
 
         foreach (DataRow field in schema.Rows)
         {
             foreach (DataColumn property in schema.Columns)
             {
-                if (field[property].ToString() == fieldName)
+                if (property.ColumnName == "ColumnName" && field[property].ToString() == fieldName)
                     return true;
             }
         }
