@@ -51,7 +51,7 @@ public class SendEmailTests
     public void ThreeArgumentsOrABadPortSendNothing()
     {
         string printed, mail = Send(2525, "2525", "3 42 T", out printed);
-        Assert.Equal("", printed);
+        Assert.StartsWith("Index was outside the bounds of the array", printed);
         Assert.DoesNotContain("MESSAGE FOLLOWS", mail);
         mail = Send(2525, "twenty", "3 42 T B", out printed);
         Assert.DoesNotContain("MESSAGE FOLLOWS", mail);

@@ -9,7 +9,7 @@ namespace SendEmail
     {
         /// <summary>
         /// Arguments are event type code, message code, title and body, in that order. Fewer than
-        /// four throws into the outer catch, and the program exits with no output.
+        /// four throws into the outer catch, which prints the error and sets exit code 1.
         /// </summary>
         static void Main(string[] args)
         {
@@ -30,22 +30,21 @@ namespace SendEmail
                 try
                 {
                     RegKey = Registry.LocalMachine;
-                    // The key opens writable, so a denied access request throws and falls back to
-                    // the Wow6432Node view.
-                    RegKey = RegKey.OpenSubKey("SOFTWARE\\Sentinel\\Settings", true);
+                    // A denied access request throws and falls back to the Wow6432Node view.
+                    RegKey = RegKey.OpenSubKey("SOFTWARE\\Sentinel\\Settings");
                 }
                 catch (Exception)
                 {
                     RegKey = Registry.LocalMachine;
-                    RegKey = RegKey.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings", true);
+                    RegKey = RegKey.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings");
                 }
                 // OpenSubKey returns null rather than throwing when the native key does not exist.
                 if (RegKey == null)
                 {
-                    RegKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings", true);
+                    RegKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Wow6432Node\\Sentinel\\Settings");
                 }
 
-                // A missing value throws here, and the run ends silently.
+                // A missing value throws here into the outer catch.
                 string DbConnectionString = RegKey.GetValue("DbConnectionString").ToString();
 
                 try
@@ -123,9 +122,14 @@ namespace SendEmail
 
                     string strEx = Ex.Message;
                     Console.WriteLine(strEx);
-                    // Any settings query failure prints the message and exits without sending
-                    // mail.
+                    // Any settings query failure prints the message and exits with code 1 without
+                    // sending mail.
+                    Environment.ExitCode = 1;
                     return;
+                }
+                finally
+                {
+                    conn.Close();
                 }
 
                 //Send email with SMTP
@@ -136,7 +140,7 @@ namespace SendEmail
                 // default port.
                 if (smtpPort.Length > 0)
                 {
-                    // A non-numeric port throws here and is swallowed by the outer catch.
+                    // A non-numeric port throws here into the outer catch.
                     smtpClient = new SmtpClient(smtpServer, Convert.ToInt32(smtpPort));
                 }
                 else
@@ -164,12 +168,13 @@ namespace SendEmail
 
                 mailMessage.Body = messageText;
 
-                // Send failures are swallowed like every other error, so the process never reports
-                // delivery problems.
                 smtpClient.Send(mailMessage);
             }
-            catch
-            { }
+            catch (Exception Ex)
+            {
+                Console.WriteLine(Ex.Message);
+                Environment.ExitCode = 1;
+            }
 
         }
 
