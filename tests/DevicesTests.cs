@@ -134,6 +134,16 @@ public class DevicesTests : IDisposable
     }
 
     [Fact]
+    public void InsertWithAPriceThatIsNoNumberSaysThePricesWereNotSaved()
+    {
+        Browser b = Admin("DeviceViewInsert.aspx");
+        Post(b, "Insert", "txtIPAddress", "10.0.0.5", "ddlPrinters", "Office-BW", "txtPrice1", "n/a");
+        Assert.Contains("alert('The device was added but its prices were not saved.');", b.Html);
+        Assert.Equal(0L, Env.Scalar("SELECT COUNT(*) FROM [Prices]"));
+        Assert.Equal("cmd02:Office-BW;Sentinel;RAW", Datagram());
+    }
+
+    [Fact]
     public void EditShowsTheDeviceAndOnAPrinterChangeStoresItAndSendsBothCmd02()
     {
         AddDevice();

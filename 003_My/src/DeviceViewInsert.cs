@@ -597,9 +597,9 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         SqlDataSource1.Insert();
 
         //Insert prices
+        OleDbConnection priceConn = new OleDbConnection(DBConnection.ConnectionString);
         try
         {
-            OleDbConnection priceConn = new OleDbConnection(DBConnection.ConnectionString);
             priceConn.Open();
             OleDbCommand cmd = new OleDbCommand();
             cmd.Connection = priceConn;
@@ -658,13 +658,22 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
             
             priceConn.Close();
         }
-        catch (Exception) { }
+        catch (Exception)
+        {
+            Send_ClientAlert("The device was added but its prices were not saved.");
+            e.Cancel = true;
+        }
+        finally
+        {
+            priceConn.Close();
+        }
 
 
        if(CopyPrint != "1" )
             ChangePrintProcUDP(PrinterName, "Sentinel", "RAW");
     
-        Response.Redirect("Devices.aspx");
+        if (!e.Cancel)
+            Response.Redirect("Devices.aspx");
 
     }
 
