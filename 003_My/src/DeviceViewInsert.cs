@@ -99,7 +99,8 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
             DetailsView1.Fields.Add(col);
 
         }
-        
+        rd.Close();
+        conn.Close();
 
         CommandField cmdf = new CommandField();
         cmdf.ShowInsertButton = true;
@@ -705,6 +706,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
 
         pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
         strPort = pinfo.pPortName;
+        Marshal.FreeHGlobal(ptrPrinterInfo);
 
         ClosePrinter(hPrinter);
         return strPort;
@@ -734,6 +736,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         Byte[] sendBytes = Encoding.ASCII.GetBytes(sendString);
 
         udpClient.Send(sendBytes, sendBytes.Length, RemoteIpEndPoint);
+        udpClient.Close();
 
     }
 
@@ -827,8 +830,8 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
                 Info1[i] = (PRINTER_INFO_1)Marshal.PtrToStructure(new IntPtr(pInt), typeof(PRINTER_INFO_1));
                 pInt += Marshal.SizeOf(typeof(PRINTER_INFO_1));
             }
-            Marshal.FreeHGlobal(pAddr);          
         }
+        Marshal.FreeHGlobal(pAddr);
         return pcReturned;
     }
 
@@ -862,6 +865,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
 
         pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
         strPortName = pinfo.pPrinterName;
+        Marshal.FreeHGlobal(ptrPrinterInfo);
 
         ClosePrinter(hPrinter);
 
