@@ -53,10 +53,10 @@ public class ReportsTests
             .Select(m => Regex.Matches(m.Groups[1].Value, "<td>([^<]*)</td>")[index].Groups[1].Value).ToArray();
     }
 
-    // Signs alice in, picks the report type (its radio button posts back) and runs the report with the given fields.
-    static Browser RunReport(string type, Dictionary<string, string> fields)
+    // Signs the user in, picks the report type (its radio button posts back) and runs the report with the given fields.
+    static Browser RunReport(string type, Dictionary<string, string> fields, string user = "alice")
     {
-        Browser b = new Browser(@"CORP\alice");
+        Browser b = new Browser(@"CORP\" + user);
         b.Get("default.aspx");
         b.Get("Reports.aspx");
         b.Post(new Dictionary<string, string> { { "RepType", type } }, type);
@@ -96,6 +96,16 @@ public class ReportsTests
         Assert.Contains("<h3 class=\"report-name\">SumUser2.rpt</h3>", b.Html);
         Assert.Contains("<tr><th>pPrinterTypes</th><td>B/W; Copy</td></tr>", b.Html);
         Assert.Equal(new[] { "bob" }, Column(b.Html, 1));
+    }
+
+    [Fact]
+    public void EachUserKeepsTheirOwnReportThroughPostbacks()
+    {
+        Env.Exec("UPDATE [Users] SET [Admin]=1 WHERE [User]='bob'");
+        Browser a = RunReport("rdoRTPrinters", new Dictionary<string, string> { { "RepDate", "rdoRDAll" } });
+        RunReport("rdoRTBillcodes", new Dictionary<string, string> { { "RepDate", "rdoRDAll" } }, "bob");
+        a.Post(new Dictionary<string, string>());
+        Assert.Contains("<h3 class=\"report-name\">SumPrinter.rpt</h3>", a.Html);
     }
 
     [Fact]

@@ -15,8 +15,8 @@ using CrystalDecisions.Shared;
 
 public partial class Reports : System.Web.UI.Page
 {
-    static ReportDocument rep;
-    static DataSet ds;
+    ReportDocument rep;
+    DataSet ds;
 
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -26,7 +26,7 @@ public partial class Reports : System.Web.UI.Page
 
         if (IsPostBack)
         {
-            CRV.ReportSource = rep;
+            CRV.ReportSource = rep = (ReportDocument)Session["rep"];
         }
         else
         {
@@ -105,7 +105,9 @@ public partial class Reports : System.Web.UI.Page
     {
         #region "Variables Declaration"
         DateTime Dt= DateTime.Today;
+        if (rep != null) rep.Close();
         rep = new ReportDocument();
+        Session["rep"] = rep;
         String repPath = "";
         Int32 DSIndex = 0;
         Boolean GFlag = false;
@@ -405,14 +407,14 @@ public partial class Reports : System.Web.UI.Page
         rdoRDCustom.Checked = true;
         CalTo.Visible = false;
         CalFrom.Visible = true;
-        CalFrom.Style.Add("z-order", "99");
+        CalFrom.Style.Add("z-index", "99");
     }
     protected void imgRDTo_Click(object sender, ImageClickEventArgs e)
     {
         rdoRDCustom.Checked = true;
         CalFrom.Visible = false;
         CalTo.Visible = true;
-        CalTo.Style.Add("z-order", "99");
+        CalTo.Style.Add("z-index", "99");
     }
     protected void RepType_CheckedChanged(object sender, EventArgs e)
     {

@@ -77,6 +77,11 @@ namespace CrystalDecisions.CrystalReports.Engine
         {
             DataSource = dataSet;
         }
+
+        // Releases the report's engine job and temporary files; the stand-in holds none.
+        public void Close()
+        {
+        }
     }
 }
 
