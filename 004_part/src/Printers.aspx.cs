@@ -15,8 +15,8 @@ public partial class Printers : System.Web.UI.Page
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
     public struct PRINTER_DEFAULTS
     {
-        public int pDatatype;
-        public int pDevMode;
+        public IntPtr pDatatype;
+        public IntPtr pDevMode;
         public int DesiredAccess;
     }
 
@@ -485,6 +485,13 @@ public partial class Printers : System.Web.UI.Page
                 break;
             default:
                 strPrinterStatus = "Unknown Status";
+                if ((nStatus & (nStatus - 1)) != 0)  // several conditions at once: name each of them
+                {
+                    strPrinterStatus = "";
+                    for (uint bit = 1; bit != 0; bit <<= 1)
+                        if ((nStatus & bit) != 0)
+                            strPrinterStatus += (strPrinterStatus == "" ? "" : ", ") + GetPrinterStatus(bit);
+                }
                 break;
         }
 
@@ -547,8 +554,8 @@ public partial class Printers : System.Web.UI.Page
                 Info2[i] = (PRINTER_INFO_2)Marshal.PtrToStructure(new IntPtr(nValue), typeof(PRINTER_INFO_2));
                 nValue += Marshal.SizeOf(typeof(PRINTER_INFO_2));
             }
-            Marshal.FreeHGlobal(value);//release memory
         }
+        Marshal.FreeHGlobal(value);//release memory
 
         DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "InitPrinterInfo2 Exit \r\n");
         return pcReturned;
@@ -612,8 +619,8 @@ public partial class Printers : System.Web.UI.Page
                 Info1[i] = (PRINTER_INFO_1)Marshal.PtrToStructure(new IntPtr(nValue), typeof(PRINTER_INFO_1));
                 nValue += Marshal.SizeOf(typeof(PRINTER_INFO_1));
             }
-            Marshal.FreeHGlobal(value);//release memory
         }
+        Marshal.FreeHGlobal(value);//release memory
 
         DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "PRINTER_INFO_1 Exit \r\n");
         return pcReturned;
@@ -701,6 +708,7 @@ public partial class Printers : System.Web.UI.Page
         if (nBytesNeeded <= 0)
         {
             DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "GetPrinterName exit with error  =  Unable to allocate memory  \r\n");
+            ClosePrinter(hPrinter);
             throw (new System.Exception("Unable to allocate memory"));
         }
 
@@ -710,9 +718,13 @@ public partial class Printers : System.Web.UI.Page
         {
             lastError = Marshal.GetLastWin32Error();
             DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "GetPrinterName exit with error2  = " + lastError + " \r\n");
+            Marshal.FreeHGlobal(ptrPrinterInfo);//release memory
+            ClosePrinter(hPrinter);
+            return strPrinterName;
         }
 
-        pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
+        // GetPrinterA's strings are ANSI, which the structure's LPTStr fields would read as Unicode on Windows
+        pinfo.pPrinterName = Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(ptrPrinterInfo, (int)Marshal.OffsetOf(typeof(PRINTER_INFO_2), "pPrinterName")));
         Marshal.FreeHGlobal(ptrPrinterInfo);//release memory
         strPrinterName = pinfo.pPrinterName;
         ClosePrinter(hPrinter);
