@@ -56,7 +56,7 @@ public class UsersTests
 
     static string Alert(Browser b)
     {
-        return Regex.Match(b.Html, @"alert\('([^']*)'\)").Groups[1].Value;
+        return Regex.Unescape(Regex.Match(b.Html, @"alert\('([^']*)'\)").Groups[1].Value);
     }
 
     [Fact]
@@ -133,6 +133,18 @@ public class UsersTests
         Assert.Equal(alert, Alert(b));
         Assert.EndsWith("/UserViewInsert.aspx", b.Url);
         Assert.Equal(1L, Env.Scalar("SELECT COUNT(*) FROM [Users]"));
+    }
+
+    [Theory]
+    [InlineData("o'brien", "B2", "The User: o'brien already exist.")]
+    [InlineData("bob", "B'1", "The CardID: B'1 already exist.")]
+    public void AddNamesAnExistingUserOrCardWithAQuoteAsTyped(string user, string card, string alert)
+    {
+        Env.Exec("INSERT INTO [Users] ([User],[CardID]) VALUES ('o''brien','B''1')");
+        Browser b = Admin();
+        b.Get("UserViewInsert.aspx");
+        Submit(b, "Add", "User", user, "Card ID", card);
+        Assert.Equal(alert, Alert(b));
     }
 
     [Fact]

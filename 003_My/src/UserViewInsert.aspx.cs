@@ -108,7 +108,7 @@ public partial class UserViewInsert : System.Web.UI.Page
         StringBuilder sb = new StringBuilder(5);
         sb.Append(@"<script language=""JavaScript"">");
         sb.Append(@"alert('");
-        sb.Append(strMessage);
+        sb.Append(HttpUtility.JavaScriptStringEncode(strMessage));
         sb.Append(@"');");
         sb.Append(@"</script>");
         RegisterClientScriptBlock(@"showSaveMessage", sb.ToString());
