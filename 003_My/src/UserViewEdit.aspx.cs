@@ -325,8 +325,11 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
             CommandObject.CommandText = "SELECT [User] FROM [Users] WHERE [TempCardID]=?";
             CommandObject.Parameters.AddWithValue("?", TempCardID);
             OleDbDataReader Reader = CommandObject.ExecuteReader();
+            DataTable holders = new DataTable();
+            holders.Load(Reader);
+            Reader.Close();
 
-            while (Reader.Read())
+            foreach (DataRow holder in holders.Rows)
             {
                 string openClosedStr;
                 string sQuery;
@@ -335,17 +338,17 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                 
                 // Execute command
                 OleDbCommand openClosedCmd = new OleDbCommand(openClosedStr, linkToDB);
-                openClosedCmd.Parameters.AddWithValue("?", Reader["User"].ToString());
+                openClosedCmd.Parameters.AddWithValue("?", holder["User"].ToString());
                 openClosedCmd.ExecuteNonQuery();
                 if (DBConnection.IsAccess() == true)
                 {
                     sQuery = "INSERT INTO Log([Type], [Code], [Event], [Logged], [Info]) VALUES(3, 4006, 'User with such temporary card already exists, move card to new user', NOW(), ?)";
-                    sInfo = "From User: " + Reader["User"].ToString() + " to User:" + UserID;
+                    sInfo = "From User: " + holder["User"].ToString() + " to User:" + UserID;
                 }
                 else
                 {
                     sQuery = "INSERT INTO Log([Type], [Code], [Event], [Logged], [Info]) VALUES(3, 4006, 'User with such temporary card already exists, move card to new user', GETDATE(), ?)";
-                    sInfo = "From [User]: " + Reader["User"].ToString() + " to User:" + UserID;
+                    sInfo = "From [User]: " + holder["User"].ToString() + " to User:" + UserID;
                 }
                 openClosedCmd.CommandText = sQuery;
                 openClosedCmd.Parameters.Clear();
@@ -446,10 +449,14 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                 CommandObject.Parameters.AddWithValue("?", GlobalPolicy);
             else
                 CommandObject.Parameters.AddWithValue("?", QuotaPolicy);
-            OleDbDataReader SelResult34 = CommandObject.ExecuteReader();
+            OleDbDataReader SelReader34 = CommandObject.ExecuteReader();
+            DataTable SelTable34 = new DataTable();
+            SelTable34.Load(SelReader34);
+            SelReader34.Close();
 
-            if (SelResult34.Read() == true)
+            if (SelTable34.Rows.Count > 0)
             {
+                DataRow SelResult34 = SelTable34.Rows[0];
                 OleDbCommand SelQuery78 = new OleDbCommand("SELECT * FROM [Users] WHERE [User]=?;", SelQuery34);
                 SelQuery78.Parameters.AddWithValue("?", UserID);
                 OleDbDataReader SelResult78 = SelQuery78.ExecuteReader();
@@ -528,7 +535,6 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                 SelResult78.Close();
             }
             
-            SelResult34.Close();
             SelQuery34.Close();
         }
         else

@@ -243,20 +243,23 @@ public partial class UserViewInsert : System.Web.UI.Page
                 cmd1.Parameters.AddWithValue("@TempCardID", theTempCardID);
 
                 OleDbDataReader myReader = cmd1.ExecuteReader();
+                DataTable holders = new DataTable();
+                holders.Load(myReader);
+                myReader.Close();
 
-                while (myReader.Read())
+                foreach (DataRow holder in holders.Rows)
                 {
 
                     string SQLquery2 = "UPDATE [Users] SET [TempCardID] = '' WHERE [User] = ?";
                     OleDbCommand cmd2 = new OleDbCommand(SQLquery2, conn);
-                    cmd2.Parameters.AddWithValue("@User", myReader["User"].ToString());
+                    cmd2.Parameters.AddWithValue("@User", holder["User"].ToString());
                     cmd2.ExecuteNonQuery();
                     cmd2.Parameters.Clear();
                     if (DBConnection.IsAccess())
                        cmd2.CommandText = "INSERT INTO [Log]([Type], [Code], [Event], [Logged], [Info]) VALUES(3, 4006, 'User with such temporary card already exists, move card to new user', NOW(), ?)";
                     else
                         cmd2.CommandText = "INSERT INTO [Log]([Type], [Code], [Event], [Logged], [Info]) VALUES(3, 4006, 'User with such temporary card already exists, move card to new user', GETDATE(), ?)";
-                    cmd2.Parameters.AddWithValue("@Info", "From User: " + myReader["User"].ToString() + " to User:" + theUser);
+                    cmd2.Parameters.AddWithValue("@Info", "From User: " + holder["User"].ToString() + " to User:" + theUser);
                     cmd2.ExecuteNonQuery();
 
                 }
