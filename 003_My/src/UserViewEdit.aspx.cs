@@ -84,7 +84,11 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                         string Id = r[c].ToString().Substring(5);
                         OleDbCommand objCommand12 = new OleDbCommand(String.Format("SELECT * FROM [PrinterTypes] WHERE [ID]={0}", Id), conn);
                         OleDbDataReader myReader2 = objCommand12.ExecuteReader();
-                        myReader2.Read();
+                        if (myReader2.Read() == false)
+                        {
+                            myReader2.Close();
+                            break;
+                        }
                         string Column = myReader2.GetValue(1).ToString();
                         myReader2.Close();
 
@@ -117,6 +121,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
         catch (OleDbException ex)
         {
             string msg = ex.Message;
+            Send_ClientAlert(msg);
         }
         finally
         {
@@ -147,7 +152,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
         StringBuilder strSB = new StringBuilder(5);
         strSB.Append("<script language=\"JavaScript\">");
         strSB.Append("alert('");
-        strSB.Append(strMessage);
+        strSB.Append(HttpUtility.JavaScriptStringEncode(strMessage));
         strSB.Append("');");
         strSB.Append("</script>");
         RegisterClientScriptBlock("showSaveMessage",strSB.ToString());

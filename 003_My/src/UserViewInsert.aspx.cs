@@ -67,7 +67,11 @@ public partial class UserViewInsert : System.Web.UI.Page
                         OleDbCommand cmd1 = new OleDbCommand(string.Format("SELECT * FROM [PrinterTypes] WHERE [ID]={0}", PrinterType), conn);
 
                         OleDbDataReader reader1 = cmd1.ExecuteReader();
-                        reader1.Read();
+                        if (!reader1.Read())
+                        {
+                            reader1.Close();
+                            break;
+                        }
                         string PrinterTypeName = reader1.GetValue(1).ToString() + " Limit";
                         reader1.Close();
                         BoundField Limitfield = new BoundField();
@@ -92,9 +96,9 @@ public partial class UserViewInsert : System.Web.UI.Page
             UserDetailsView.Fields.Add(CommandField);
 
         }
-        catch (OleDbException)
+        catch (OleDbException ex)
         {
-                
+            Send_ClientAlert(ex.Message);
         }
         finally
         {
@@ -123,19 +127,25 @@ public partial class UserViewInsert : System.Web.UI.Page
         string SettingRetVal = "";
         OleDbConnection conn = new OleDbConnection(DBConnection.ConnectionString);
         OleDbCommand cmd = new OleDbCommand();
-        conn.Open();
-        cmd.Connection = conn;
-
-        cmd.CommandText = "SELECT * FROM [Settings] WHERE [Setting]=?;";
-        cmd.Parameters.AddWithValue("@Setting", SettingValue);
-        OleDbDataReader myReader = cmd.ExecuteReader();
-
-        if (myReader.Read())
+        try
         {
-            SettingRetVal = myReader["Value"].ToString();
+            conn.Open();
+            cmd.Connection = conn;
+
+            cmd.CommandText = "SELECT * FROM [Settings] WHERE [Setting]=?;";
+            cmd.Parameters.AddWithValue("@Setting", SettingValue);
+            OleDbDataReader myReader = cmd.ExecuteReader();
+
+            if (myReader.Read())
+            {
+                SettingRetVal = myReader["Value"].ToString();
+            }
+            myReader.Close();
         }
-        myReader.Close();
-        conn.Close();
+        finally
+        {
+            conn.Close();
+        }
 
         return SettingRetVal;
     }
@@ -367,53 +377,59 @@ public partial class UserViewInsert : System.Web.UI.Page
 
         if ((theupdateLimitsPolicynow == "1") && (thepolicy != false))
         {
-            conn.Open();
-            OleDbCommand myCommand = new OleDbCommand();
-            OleDbCommand cmd1 = new OleDbCommand();
-
-            myCommand.Connection = conn;
-            cmd1.Connection = conn;
-
-            myCommand.CommandText = "SELECT * FROM [QuotaPolicy] WHERE [QuotaPolicyName]=?";
-            if (theQuotaPolicy == "Default")
+            try
             {
-                myCommand.Parameters.AddWithValue("@QuotaPolicyName", thesettingpolicy);
-            }
-            else
-            {
-                myCommand.Parameters.AddWithValue("@QuotaPolicyName", theQuotaPolicy);
-            }
+                conn.Open();
+                OleDbCommand myCommand = new OleDbCommand();
+                OleDbCommand cmd1 = new OleDbCommand();
 
-            OleDbDataReader qpreader = myCommand.ExecuteReader();
-            if (qpreader.Read())
-            {
-                SQLquery += ", [Limit1]";
-                SQLquery += ", [Limit2]";
-                SQLquery += ", [Limit3]";
-                SQLquery += ", [Limit4]";
-                SQLquery += ", [Limit5]";
-                SQLquery += ", [Limit6]";
-                SQLquery += ", [Limit7]";
-                if (DBConnection.IsAccess())
+                myCommand.Connection = conn;
+                cmd1.Connection = conn;
+
+                myCommand.CommandText = "SELECT * FROM [QuotaPolicy] WHERE [QuotaPolicyName]=?";
+                if (theQuotaPolicy == "Default")
                 {
-                    SQLqueryvalues += ", @Limit1, @Limit2 ,@Limit3 ,@Limit4,@Limit5,@Limit6,@Limit7";
+                    myCommand.Parameters.AddWithValue("@QuotaPolicyName", thesettingpolicy);
                 }
                 else
                 {
-                    SQLqueryvalues += ", ?, ?, ?, ?, ?, ?, ?";
+                    myCommand.Parameters.AddWithValue("@QuotaPolicyName", theQuotaPolicy);
                 }
 
-                SqlDataSource1.InsertParameters.Add("Limit1", TypeCode.Int32, qpreader["Limit1Amount"].ToString());
-                SqlDataSource1.InsertParameters.Add("Limit2", TypeCode.Int32, qpreader["Limit2Amount"].ToString());
-                SqlDataSource1.InsertParameters.Add("Limit3", TypeCode.Int32, qpreader["Limit3Amount"].ToString());
-                SqlDataSource1.InsertParameters.Add("Limit4", TypeCode.Int32, qpreader["Limit4Amount"].ToString());
-                SqlDataSource1.InsertParameters.Add("Limit5", TypeCode.Int32, qpreader["Limit5Amount"].ToString());
-                SqlDataSource1.InsertParameters.Add("Limit6", TypeCode.Int32, qpreader["Limit6Amount"].ToString());
-                SqlDataSource1.InsertParameters.Add("Limit7", TypeCode.Int32, qpreader["Limit7Amount"].ToString());
+                OleDbDataReader qpreader = myCommand.ExecuteReader();
+                if (qpreader.Read())
+                {
+                    SQLquery += ", [Limit1]";
+                    SQLquery += ", [Limit2]";
+                    SQLquery += ", [Limit3]";
+                    SQLquery += ", [Limit4]";
+                    SQLquery += ", [Limit5]";
+                    SQLquery += ", [Limit6]";
+                    SQLquery += ", [Limit7]";
+                    if (DBConnection.IsAccess())
+                    {
+                        SQLqueryvalues += ", @Limit1, @Limit2 ,@Limit3 ,@Limit4,@Limit5,@Limit6,@Limit7";
+                    }
+                    else
+                    {
+                        SQLqueryvalues += ", ?, ?, ?, ?, ?, ?, ?";
+                    }
 
+                    SqlDataSource1.InsertParameters.Add("Limit1", TypeCode.Int32, qpreader["Limit1Amount"].ToString());
+                    SqlDataSource1.InsertParameters.Add("Limit2", TypeCode.Int32, qpreader["Limit2Amount"].ToString());
+                    SqlDataSource1.InsertParameters.Add("Limit3", TypeCode.Int32, qpreader["Limit3Amount"].ToString());
+                    SqlDataSource1.InsertParameters.Add("Limit4", TypeCode.Int32, qpreader["Limit4Amount"].ToString());
+                    SqlDataSource1.InsertParameters.Add("Limit5", TypeCode.Int32, qpreader["Limit5Amount"].ToString());
+                    SqlDataSource1.InsertParameters.Add("Limit6", TypeCode.Int32, qpreader["Limit6Amount"].ToString());
+                    SqlDataSource1.InsertParameters.Add("Limit7", TypeCode.Int32, qpreader["Limit7Amount"].ToString());
+
+                }
+                qpreader.Close();
             }
-            qpreader.Close();
-            conn.Close();
+            finally
+            {
+                conn.Close();
+            }
         }
         else
         {
