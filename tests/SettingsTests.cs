@@ -63,7 +63,7 @@ public class SettingsTests
     static string Value(Browser b, string id) => Attr(Input(b, id), "value") ?? "";
     static bool Checked(Browser b, string id) => Input(b, id).Contains("checked=\"checked\"");
     static string Selected(Browser b, string id) => Regex.Match(b.Html, "<select name=\"" + id + "\".*?<option selected=\"selected\" value=\"([^\"]*)\"", RegexOptions.Singleline).Groups[1].Value;
-    static string Alert(Browser b) => Regex.Match(b.Html, "alert\\('([^']*)'\\)").Groups[1].Value;
+    static string Alert(Browser b) => Regex.Unescape(Regex.Match(b.Html, "alert\\('([^']*)'\\)").Groups[1].Value);
     static object Setting(string name) => Env.Scalar("SELECT [Value] FROM [Settings] WHERE [Setting]=?", name);
     static void Set(params string[] kv) { for (int i = 0; i < kv.Length; i += 2) Env.SetSetting(kv[i], kv[i + 1]); }
     static object LdapMap() => Env.Scalar("SELECT GROUP_CONCAT([SentinelField] || '=' || [LDAPField]) FROM [LDAP]");
@@ -271,6 +271,7 @@ public class SettingsTests
     [InlineData("Mail", " ", "from LDAP Field is empty ")]
     [InlineData("Nope", "x", "Nope field not found in the table Users ")]
     [InlineData("Mail", "x", "The Mail field is already exist.")]
+    [InlineData("O'Neil", "x", "O'Neil field not found in the table Users ")]
     public void LdapFieldAddRefusesEmptyUnknownOrExistingFields(string to, string from, string alert)
     {
         Env.Exec("DELETE FROM [LDAP] WHERE [SentinelField]<>'Mail'");

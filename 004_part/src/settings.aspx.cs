@@ -1540,7 +1540,7 @@ public partial class Settings : System.Web.UI.Page
         StringBuilder scriptBuilder = new StringBuilder(5);
         scriptBuilder.Append("<script language=\"JavaScript\">");
         scriptBuilder.Append("alert('");
-        scriptBuilder.Append(strMessage);
+        scriptBuilder.Append(HttpUtility.JavaScriptStringEncode(strMessage));
         scriptBuilder.Append("');");
         scriptBuilder.Append("</script>");
         this.RegisterClientScriptBlock("showSaveMessage", scriptBuilder.ToString());
