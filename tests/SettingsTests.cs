@@ -158,6 +158,18 @@ public class SettingsTests
     }
 
     [Fact]
+    public void AdPasswordIsNotInThePageAndSavingOtherAutoSyncSettingsKeepsIt()
+    {
+        Set("AutoSync", "1", "LDAPSync", "1");
+        Browser b = Open();
+        Assert.DoesNotContain("Sync-Pass1", Encoding.UTF8.GetString(Convert.FromBase64String(Value(b, "__VIEWSTATE"))));
+        Tab(b, "Menu2", 0);
+        Click(b, "btnDocSave", "txtADUserName", "cn=admin,dc=example,dc=com");
+        Assert.Equal("cn=admin,dc=example,dc=com", Setting("ADUserName"));
+        Assert.Equal(Convert.ToBase64String(Encoding.ASCII.GetBytes("Sync-Pass1")), Setting("ADPass"));
+    }
+
+    [Fact]
     public void QuotaPolicyIsAddedEditedAndUpdated()
     {
         Browser b = Open();

@@ -20,7 +20,7 @@ public partial class Settings : System.Web.UI.Page
     OleDbConnection conn = new OleDbConnection(DBConnection.ConnectionString);
     static string   StrTxtPass          = "";
     static string   strServiceIni       = "";
-    static string   strADPass           = "";
+    private string  strADPass           = "";
     private string  strPrintOption      = "";
     private string  strQuotaPolicy      = "";
     private int     nPolicyFalg         = 0;
@@ -291,7 +291,6 @@ public partial class Settings : System.Web.UI.Page
                     {
                         StrTxtPass = UnScramble(dr["Value"].ToString());
                         txtADPass.Text = UnScramble(dr["Value"].ToString());
-                        txtADPass.Attributes["value"] = UnScramble(dr["Value"].ToString());
                     }
                     else if (dr["Setting"].ToString() == "UITimeout")
                     {
@@ -779,7 +778,8 @@ public partial class Settings : System.Web.UI.Page
             // it there), so the item counts only while its view is the one shown.
             if (Menu2.SelectedItem != null && MultiView1.ActiveViewIndex == int.Parse(Menu2.SelectedItem.Value))
             {
-                if (Menu2.SelectedItem.Text == "Auto Sync")
+                // The page never shows the stored password: a box left empty keeps it.
+                if (Menu2.SelectedItem.Text == "Auto Sync" && txtADPass.Text != "")
                 {
                     strADPass = txtADPass.Text;
                     txtADPass.Attributes["value"] = strADPass;
