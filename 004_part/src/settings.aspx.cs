@@ -971,7 +971,7 @@ public partial class Settings : System.Web.UI.Page
         oDE.Username = txtADUserName.Text;
         oDE.Password = txtADPass.Text;
         txtADPass.Attributes["value"] = txtADPass.Text;
-        oDE.AuthenticationType = AuthenticationTypes.None;
+        oDE.AuthenticationType = AuthenticationTypes.Secure;
 
         DirectorySearcher search = new DirectorySearcher(oDE);
         search.SearchRoot = oDE;
