@@ -37,6 +37,8 @@ public partial class UserPreferences : System.Web.UI.Page
             string stgPT = "SELECT * FROM PrinterTypes";
             OleDbConnection myCon = new OleDbConnection(DBConnection.ConnectionString);
             OleDbCommand myCmdPT = new OleDbCommand(stgPT, myCon);
+        try
+        {
             myCon.Open();
             OleDbCommand myCmd = new OleDbCommand(@"Select * FROM [Users] WHERE [User]=?", myCon);
             myCmd.Parameters.AddWithValue("@User", strUser);
@@ -88,6 +90,11 @@ public partial class UserPreferences : System.Web.UI.Page
             }
             myReader.Close();
             lblQuota.Text = strMsg;
+        }
+        finally
+        {
+            myCon.Close();
+        }
         #endregion
     }
     
