@@ -837,6 +837,7 @@ public partial class Settings : System.Web.UI.Page
                                     (System.Net.IPAddress.Parse(strIP),7001);
         Byte[] buffer = System.Text.Encoding.ASCII.GetBytes(strBuffer);
         udpClient.Send(buffer, buffer.Length, ip);
+        udpClient.Close();
     }
     protected void RadLDAP_CheckedChanged(object sender, EventArgs e)
     {
