@@ -188,6 +188,20 @@ public class DevicesTests : IDisposable
         Assert.Equal("Office-BW", Env.Scalar("SELECT [Printer] FROM [Devices] WHERE [ID]=5"));
     }
 
+    [Theory]
+    [InlineData("", "abc", "Input string was not in a correct format.")]
+    [InlineData("CREATE TRIGGER [Failing] BEFORE DELETE ON [Permissions] BEGIN SELECT RAISE(ABORT, 'disk full'); END", "0.07", "disk full")]
+    public void EditShowsAFailedSaveInsteadOfGoingBackToTheList(string sql, string price, string error)
+    {
+        AddDevice();
+        if (sql != "") Env.Exec(sql);
+        Browser b = Admin(Edit);
+        Post(b, "Update", "txtPrice1", price);
+        Assert.Matches("alert\\('[^']*" + Regex.Escape(error), b.Html);
+        Assert.EndsWith(Edit, b.Url);
+        Assert.Equal("0.05", Env.Scalar("SELECT [Price] FROM [Prices] WHERE [TypeID]=1").ToString());
+    }
+
     [Fact]
     public void DevicePagesSendAVisitorWithoutTheCookieToTheDefaultPage()
     {

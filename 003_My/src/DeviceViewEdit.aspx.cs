@@ -445,7 +445,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         StringBuilder sb = new StringBuilder(5);
         sb.Append("<script language=\"JavaScript\">");
         sb.Append("alert('");
-        sb.Append(strMessage);
+        sb.Append(HttpUtility.JavaScriptStringEncode(strMessage));
         sb.Append("');");
         sb.Append("</script>");
         RegisterClientScriptBlock("showSaveMessage", sb.ToString());
@@ -658,7 +658,9 @@ public partial class DeviceViewEdit : System.Web.UI.Page
                             "Source: " + ex.Errors[i].Source + "\n" +
                             "SQLState: " + ex.Errors[i].SQLState + "\n";
             }
-           
+            Send_ClientAlert(strErrors);
+            e.Cancel = true;
+            return;
         }
         finally
         {
@@ -783,9 +785,9 @@ public partial class DeviceViewEdit : System.Web.UI.Page
 
 
 
+        OleDbConnection connlocal = new OleDbConnection(DBConnection.ConnectionString);
         try
         {
-            OleDbConnection connlocal = new OleDbConnection(DBConnection.ConnectionString);
             connlocal.Open();
             OleDbCommand cmdDevice = new OleDbCommand();
             cmdDevice.Connection = connlocal;
@@ -841,6 +843,12 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         }
         catch (Exception ex)
         {
+            Send_ClientAlert(ex.Message);
+            e.Cancel = true;
+        }
+        finally
+        {
+            connlocal.Close();
         }
 
 
@@ -857,7 +865,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             ChangePrintProcUDP(strPrinterName, "Sentinel", "RAW");
         }
 
-        Response.Redirect("Devices.aspx");
+        if (!e.Cancel) Response.Redirect("Devices.aspx");
 
     }
 
