@@ -172,7 +172,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
                     if (value != "")
                     {
                         dValue = Convert.ToDouble(value);
-                        value = Convert.ToString(dValue);
+                        value = Convert.ToString(dValue, CultureInfo.InvariantCulture);
                     }
                     TextBox textBox = DetailsView1.FindControl(strPriceID) as TextBox;
                     textBox.Text = value;
