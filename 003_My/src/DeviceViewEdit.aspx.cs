@@ -187,7 +187,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         catch (Exception ex)
         {
             string strX = ex.Message;
-
+            Send_ClientAlert(strX);
         }
         finally
         {
@@ -708,7 +708,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         string strActivityFrom = "";
         string strActivityTo = "";
         string strSite = "";
-        if (((TextBox)DetailsView1.FindControl("TxtSite")).Enabled = bCheck = true)
+        if (((TextBox)DetailsView1.FindControl("TxtSite")).Enabled == true)
         {
             strSite = ((TextBox)DetailsView1.FindControl("TxtSite")).Text.ToString();
         }
@@ -786,6 +786,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
 
 
         OleDbConnection connlocal = new OleDbConnection(DBConnection.ConnectionString);
+        Exception exPrices = null;
         try
         {
             connlocal.Open();
@@ -843,8 +844,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            Send_ClientAlert(ex.Message);
-            e.Cancel = true;
+            exPrices = ex;
         }
         finally
         {
@@ -865,7 +865,8 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             ChangePrintProcUDP(strPrinterName, "Sentinel", "RAW");
         }
 
-        if (!e.Cancel) Response.Redirect("Devices.aspx");
+        if (exPrices != null) throw exPrices;
+        Response.Redirect("Devices.aspx");
 
     }
 
@@ -879,6 +880,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         UdpClient udpServer = new UdpClient();
         Byte[] bSend = Encoding.ASCII.GetBytes(strSend);
         udpServer.Send(bSend, bSend.Length, servEP);
+        udpServer.Close();
     }
 
     protected string GetPrinterPort(string strPrinterName)
@@ -906,6 +908,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
            
         }
         pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
+        Marshal.FreeHGlobal(ptrPrinterInfo);
         strPort = pinfo.pPortName;
         ClosePrinter(hPrinter);
         return strPort;
@@ -980,8 +983,8 @@ public partial class DeviceViewEdit : System.Web.UI.Page
                 Info1[x] = (PRINTER_INFO_1)Marshal.PtrToStructure(new IntPtr(offset), typeof(PRINTER_INFO_1));
                 offset += Marshal.SizeOf(typeof(PRINTER_INFO_1));
             }
-            Marshal.FreeHGlobal(buffer);
         }
+        Marshal.FreeHGlobal(buffer);
         return cReturned;
     }
 
@@ -1010,6 +1013,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             
         }
         pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
+        Marshal.FreeHGlobal(ptrPrinterInfo);
         strName = pinfo.pPrinterName;
         ClosePrinter(hPrinter);
         return strName;
@@ -1151,27 +1155,33 @@ public partial class DeviceViewEdit : System.Web.UI.Page
     {
 
         OleDbConnection conn = new OleDbConnection(DBConnection.ConnectionString);
-        conn.Open();
-        OleDbCommand cmd = new OleDbCommand();
-        cmd.Connection = conn;
-        cmd.CommandText = "Select * from [Settings] where [Setting]='SupportMultiServers'";
-        OleDbDataReader dr = cmd.ExecuteReader();
-        TextBox txtSite = DetailsView1.FindControl("TxtSite") as TextBox;
-        if (dr.Read())
+        try
         {
-            if (dr["Value"].ToString() == "1")
+            conn.Open();
+            OleDbCommand cmd = new OleDbCommand();
+            cmd.Connection = conn;
+            cmd.CommandText = "Select * from [Settings] where [Setting]='SupportMultiServers'";
+            OleDbDataReader dr = cmd.ExecuteReader();
+            TextBox txtSite = DetailsView1.FindControl("TxtSite") as TextBox;
+            if (dr.Read())
             {
-                txtSite.Enabled = true;
+                if (dr["Value"].ToString() == "1")
+                {
+                    txtSite.Enabled = true;
+                }
+                else
+                {
+                    txtSite.Enabled = false;
+                }
             }
             else
             {
                 txtSite.Enabled = false;
             }
         }
-        else
+        finally
         {
-            txtSite.Enabled = false;
+            conn.Close();
         }
-        conn.Close();
     }
 }
