@@ -23,8 +23,8 @@ public partial class DeviceViewEdit : System.Web.UI.Page
     [StructLayout(LayoutKind.Sequential)]
     public struct PRINTER_DEFAULTS
     {
-        public Int32 pDatatype;
-        public Int32 pDevMode;
+        public IntPtr pDatatype;
+        public IntPtr pDevMode;
         public Int32 DesiredAccess;
     }
 
@@ -897,6 +897,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
 
         if (nBytesNeeded <= 0)
         {
+            ClosePrinter(hPrinter);
             throw new Exception("Unable to allocate memory");
         }
 
@@ -905,9 +906,12 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         if (intErrorN == 0)
         {
             lastError = Marshal.GetLastWin32Error();
-           
+            Marshal.FreeHGlobal(ptrPrinterInfo);
+            ClosePrinter(hPrinter);
+            return strPort;
         }
-        pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
+        // GetPrinterA's strings are ANSI, which the structure's LPTStr fields would read as Unicode on Windows
+        pinfo.pPortName = Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(ptrPrinterInfo, (int)Marshal.OffsetOf(typeof(PRINTER_INFO_2), "pPortName")));
         Marshal.FreeHGlobal(ptrPrinterInfo);
         strPort = pinfo.pPortName;
         ClosePrinter(hPrinter);
@@ -1002,6 +1006,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
 
         if (nBytesNeeded <= 0)
         {
+            ClosePrinter(hPrinter);
             throw new Exception("Unable to allocate memory");
         }
 
@@ -1010,9 +1015,12 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         if (intErrorN == 0)
         {
             lastError = Marshal.GetLastWin32Error();
-            
+            Marshal.FreeHGlobal(ptrPrinterInfo);
+            ClosePrinter(hPrinter);
+            return strName;
         }
-        pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
+        // GetPrinterA's strings are ANSI, which the structure's LPTStr fields would read as Unicode on Windows
+        pinfo.pPrinterName = Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(ptrPrinterInfo, (int)Marshal.OffsetOf(typeof(PRINTER_INFO_2), "pPrinterName")));
         Marshal.FreeHGlobal(ptrPrinterInfo);
         strName = pinfo.pPrinterName;
         ClosePrinter(hPrinter);

@@ -174,8 +174,8 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
     [StructLayout(LayoutKind.Sequential)]
     public struct PRINTER_DEFAULTS
     {
-        public int pDatatype;
-        public int pDevMode;
+        public IntPtr pDatatype;
+        public IntPtr pDevMode;
         public int DesiredAccess;
     }
 
@@ -693,6 +693,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
 
         if (nBytesNeeded <= 0)
         {
+            ClosePrinter(hPrinter);
             throw new Exception("Unable to allocate memory");
         }
 
@@ -702,9 +703,13 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         if (n == 0)
         {
             lastError = Marshal.GetLastWin32Error();
+            Marshal.FreeHGlobal(ptrPrinterInfo);
+            ClosePrinter(hPrinter);
+            return strPort;
         }
 
-        pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
+        // GetPrinterA's strings are ANSI, which the structure's LPTStr fields would read as Unicode on Windows
+        pinfo.pPortName = Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(ptrPrinterInfo, (int)Marshal.OffsetOf(typeof(PRINTER_INFO_2), "pPortName")));
         strPort = pinfo.pPortName;
         Marshal.FreeHGlobal(ptrPrinterInfo);
 
@@ -852,6 +857,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
 
         if (nBytesNeeded <= 0)
         {
+            ClosePrinter(hPrinter);
             throw new Exception("Unable to allocate memory");
         }
 
@@ -861,9 +867,13 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         if (n == 0)
         {
             lastError = Marshal.GetLastWin32Error();
+            Marshal.FreeHGlobal(ptrPrinterInfo);
+            ClosePrinter(hPrinter);
+            return strPortName;
         }
 
-        pinfo = (PRINTER_INFO_2)Marshal.PtrToStructure(ptrPrinterInfo, typeof(PRINTER_INFO_2));
+        // GetPrinterA's strings are ANSI, which the structure's LPTStr fields would read as Unicode on Windows
+        pinfo.pPrinterName = Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(ptrPrinterInfo, (int)Marshal.OffsetOf(typeof(PRINTER_INFO_2), "pPrinterName")));
         strPortName = pinfo.pPrinterName;
         Marshal.FreeHGlobal(ptrPrinterInfo);
 
