@@ -9,7 +9,7 @@ using Xunit;
 // started by scripts/start-ldap.sh). No test changes the directory.
 public class DirectoryTests
 {
-    const string Full = "001_ADGetFullListUsers/bin/ADGetFullListUsers.exe", Complex = "005_ComplexSync/bin/ComplexSync.exe";
+    const string Full = "ADGetFullListUsers/bin/ADGetFullListUsers.exe", Complex = "ComplexSync/bin/ComplexSync.exe";
 
     public DirectoryTests()
     {
@@ -39,7 +39,7 @@ public class DirectoryTests
                              "5008|User was successfully added from active directory to users table|User = bob CardId = 1003" }, Log());
         Assert.Contains("carol ,employeeID = Empty", printed);
         Assert.DoesNotContain("wks01", printed);
-        string trace = File.ReadAllText(Path.Combine(Env.Root, "001_ADGetFullListUsers/bin/ADGetFullListUsers.trc"));
+        string trace = File.ReadAllText(Path.Combine(Env.Root, "ADGetFullListUsers/bin/ADGetFullListUsers.trc"));
         Assert.Contains("INSERT INTO [Users]([User],[CardID] , [Mail] , [Company] , [Department])", trace);
         Assert.Contains("Checking if All users exists in LDAP", trace);
     }

@@ -80,7 +80,7 @@ public static class Env
 
     public static string Run(string file, string args) { string o; Run(file, args, out o); return o; }
 
-    // Runs a console program of the checkout under mono, e.g. RunExe("006_SendEmail/bin/SendEmail.exe", "1 2 3 4").
+    // Runs a console program of the checkout under mono, e.g. RunExe("SendEmail/bin/SendEmail.exe", "1 2 3 4").
     public static string RunExe(string exe, string args) { return Run("mono", "\"" + Path.Combine(Root, exe) + "\" " + args); }
 }
 

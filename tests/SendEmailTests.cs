@@ -16,7 +16,7 @@ public class SendEmailTests
         {
             var received = smtp.StandardOutput.ReadToEndAsync();
             Thread.Sleep(1500);
-            printed = Env.RunExe("006_SendEmail/bin/SendEmail.exe", args);
+            printed = Env.RunExe("SendEmail/bin/SendEmail.exe", args);
             Thread.Sleep(500);
             smtp.Kill();
             return received.Result.Replace("\r", "");

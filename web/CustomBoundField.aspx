@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" Inherits="System.Web.UI.Page" Title="Custom fields" %>
 <%@ Register Namespace="CustomBoundField" TagPrefix="cbf" Assembly="Web" %>
 <script runat="server">
-    // An example of the custom fields of 002_CustomBoundField: a BoundTextBoxField that edits Descr in a
+    // An example of the site's custom fields: a BoundTextBoxField that edits Descr in a
     // multi-line box, and a LinkButtonColumnTemplate column, added in code, whose link raises the row command.
     // It edits Users, so it is an admin page as the others are.
     protected void Page_Init(object sender, EventArgs e)
