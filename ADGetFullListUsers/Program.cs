@@ -91,8 +91,8 @@ namespace ADGetFullListUsers
                     OleDbCommand objCommand = new OleDbCommand();
                     objCommand.Connection = objSettingConn;
                     objCommand.CommandText = "SELECT * FROM [Devices]";
-                    OleDbDataReader objSettingsRS = objCommand.ExecuteReader();
-                    while (objSettingsRS.Read())
+                    OleDbDataReader objDevicesRS = objCommand.ExecuteReader();
+                    while (objDevicesRS.Read())
                         {
                             // This runs while the reader on the first connection is still open,
                             // and each update opens its own connection. The new name is
@@ -100,9 +100,9 @@ namespace ADGetFullListUsers
                             // "P2" becomes "\\PS1\P2". Running it twice nests the prefix again.
                             SetInSentinelDB(
                             "UPDATE [Devices] SET [Printer]=? WHERE [Printer] =?"
-                            , strSettingConn, "\\\\" + args[1] + "\\" + objSettingsRS["Printer"].ToString(), objSettingsRS["Printer"].ToString());
+                            , strSettingConn, "\\\\" + args[1] + "\\" + objDevicesRS["Printer"].ToString(), objDevicesRS["Printer"].ToString());
                     }
-                    objSettingsRS.Close();
+                    objDevicesRS.Close();
                     objSettingConn.Close();
                 }
                 else
@@ -113,19 +113,19 @@ namespace ADGetFullListUsers
                     OleDbCommand objCommand = new OleDbCommand();
                     objCommand.Connection = objSettingConn;
                     objCommand.CommandText = "SELECT * FROM [Devices]";
-                    OleDbDataReader objSettingsRS = objCommand.ExecuteReader();
-                    while (objSettingsRS.Read())
+                    OleDbDataReader objDevicesRS = objCommand.ExecuteReader();
+                    while (objDevicesRS.Read())
                     {
-                        string szComputer =objSettingsRS["Printer"].ToString();
+                        string szPrinter =objDevicesRS["Printer"].ToString();
                         // This keeps only the text after the last backslash. For example,
                         // "\\PS1\P2" becomes "P2", and a name with no backslash maps to itself, so
                         // the update leaves it unchanged.
-                        szComputer = szComputer.Substring(szComputer.LastIndexOf('\\') + 1);
+                        szPrinter = szPrinter.Substring(szPrinter.LastIndexOf('\\') + 1);
                         SetInSentinelDB(
                             "UPDATE [Devices] SET [Printer]=? WHERE [Printer] =?"
-                            , strSettingConn, szComputer, objSettingsRS["Printer"].ToString());
+                            , strSettingConn, szPrinter, objDevicesRS["Printer"].ToString());
                     }
-                    objSettingsRS.Close();
+                    objDevicesRS.Close();
                     objSettingConn.Close();
                 }
 
@@ -302,7 +302,7 @@ namespace ADGetFullListUsers
                         }
 
 
-                        string X = "";
+                        string sOldCardId = "";
                         sDescp = "";
                         try
                         {
@@ -316,7 +316,7 @@ namespace ADGetFullListUsers
                             // Looks up the stored card code for this account. Only an account
                             // with no row at all takes the insert branch; a row with a blank
                             // CardID is updated below.
-                            X = GetFromDB(strSettingConn, "SELECT * FROM [Users] WHERE [User]=?", "CardID", sSam);
+                            sOldCardId = GetFromDB(strSettingConn, "SELECT * FROM [Users] WHERE [User]=?", "CardID", sSam);
                             if (GetFromDB(strSettingConn, "SELECT COUNT(*) AS [N] FROM [Users] WHERE [User]=?", "N", sSam) == "0")
                             {
                                 InsertFields = "INSERT INTO [Users]([User],[CardID]";
@@ -388,7 +388,7 @@ namespace ADGetFullListUsers
                                 AddToLog(Program.TRC_LEVEL.TRC_INFO,InfoStr);
                                 SetInSentinelDB("INSERT INTO [Log]([Type],[Code],[Event],[Logged],[Info])VALUES(4,5008,'User was successfully added from active directory to users table'," + sDate + ",?)", strSettingConn, InfoStr);
                             }
-                            else if(X!=sCardId)
+                            else if(sOldCardId!=sCardId)
                             {
                                 // This updates only when the stored code differs from the
                                 // directory code. An account whose code is unchanged is not
@@ -396,8 +396,8 @@ namespace ADGetFullListUsers
                                 // Descr.
                                 sSql = "UPDATE [Users] SET [User]=?,[CardID]=?,[Descr]=? WHERE [User]=?";
                                 SetInSentinelDB(sSql, strSettingConn, sSam, sCardId, sDescp, sSam);
-                                Console.WriteLine("Update User = " + sSam + " ,Old CardID= "+X+" , New CardID = " + sCardId);
-                                InfoStr = "User = " + sSam+" OldCardId = "+X+" NewCardID= " + sCardId;
+                                Console.WriteLine("Update User = " + sSam + " ,Old CardID= "+sOldCardId+" , New CardID = " + sCardId);
+                                InfoStr = "User = " + sSam+" OldCardId = "+sOldCardId+" NewCardID= " + sCardId;
                                 AddToLog(Program.TRC_LEVEL.TRC_INFO,InfoStr);
                                 SetInSentinelDB("INSERT INTO [Log]([Type],[Code],[Event],[Logged],[Info])VALUES(4,5008,'User was successfully updated'," + sDate + ",?)", strSettingConn, InfoStr);
                             }
@@ -562,15 +562,15 @@ namespace ADGetFullListUsers
             OleDbConnection oConn = new OleDbConnection(strSettingConn);
             OleDbCommand oCommand = new OleDbCommand();
             OleDbDataReader rs;
-            string x="";
+            string sSetting="";
             try
             {
                 oConn.Open();
                 oCommand.Connection = oConn;
-                x = "ADDomain";
+                sSetting = "ADDomain";
                 // The setting name is a fixed literal, so it is concatenated into the SQL text
                 // rather than passed as a parameter.
-                oCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + x + "'";
+                oCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + sSetting + "'";
                 rs = oCommand.ExecuteReader();
                 if (rs.Read())
                 {
@@ -578,8 +578,8 @@ namespace ADGetFullListUsers
                 }
                 rs.Close();
 
-                x = "ADUserName";
-                oCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + x + "'";
+                sSetting = "ADUserName";
+                oCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + sSetting + "'";
                 rs= oCommand.ExecuteReader();
                 if (rs.Read())
                 {
@@ -587,8 +587,8 @@ namespace ADGetFullListUsers
                 }
                 rs.Close();
 
-                x = "ADPass";
-                oCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + x + "'";
+                sSetting = "ADPass";
+                oCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + sSetting + "'";
                 rs= oCommand.ExecuteReader();
                 if (rs.Read())
                 {
@@ -605,8 +605,8 @@ namespace ADGetFullListUsers
                 }
                 rs.Close();
 
-                x = "ADCardCodeKey";
-                oCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + x + "'";
+                sSetting = "ADCardCodeKey";
+                oCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + sSetting + "'";
                 rs= oCommand.ExecuteReader();
                 if (rs.Read())
                 {
@@ -677,7 +677,7 @@ namespace ADGetFullListUsers
             OleDbCommand objCommand = new OleDbCommand();
             OleDbDataReader objRS = null;
             
-            string x="";
+            string sValue="";
 
             try
             {
@@ -688,7 +688,7 @@ namespace ADGetFullListUsers
 
                 if (objRS.Read())
                 {
-                    x=objRS[skey].ToString();
+                    sValue=objRS[skey].ToString();
                 }
             }catch(Exception e)
             {
@@ -704,7 +704,7 @@ namespace ADGetFullListUsers
             }
             catch { }
 
-            return x;
+            return sValue;
         }
 
         private static string GetFromDB(string szConnection, string szCmdString, string skey, params object[] values)
@@ -713,7 +713,7 @@ namespace ADGetFullListUsers
             OleDbCommand objCommand = new OleDbCommand();
             OleDbDataReader objRS = null;
 
-            string x = "";
+            string sValue = "";
 
             try
             {
@@ -725,7 +725,7 @@ namespace ADGetFullListUsers
 
                 if (objRS.Read())
                 {
-                    x = objRS[skey].ToString();
+                    sValue = objRS[skey].ToString();
                 }
             }
             catch (Exception e)
@@ -742,7 +742,7 @@ namespace ADGetFullListUsers
             }
             catch { }
 
-            return x;
+            return sValue;
         }
 
         public static DirectoryEntry GetDirectoryEntry(string szDomain, string szUserName, string szPassword)
