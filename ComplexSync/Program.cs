@@ -183,22 +183,22 @@ namespace ComplexSync
         //*******************************  COMMON DB ROUTINS *******
         private static string GetFromDB(string szConnection, string szCmdString, params object[] values)
         {
-            OleDbConnection sentinelDBConn = new OleDbConnection(szConnection);
-            OleDbCommand sentinelDBCmd = new OleDbCommand();
+            OleDbConnection clientDBConn = new OleDbConnection(szConnection);
+            OleDbCommand clientDBCmd = new OleDbCommand();
             OleDbDataReader reader = null;
             string res = "";
 
             try
             {
-                sentinelDBConn.Open();
+                clientDBConn.Open();
 
-                sentinelDBCmd.Connection = sentinelDBConn;
-                sentinelDBCmd.CommandText = szCmdString;
+                clientDBCmd.Connection = clientDBConn;
+                clientDBCmd.CommandText = szCmdString;
                 // Parameters are bound in array order to the ? markers; their names are ignored.
                 foreach (object value in values)
-                    sentinelDBCmd.Parameters.AddWithValue("?", value);
+                    clientDBCmd.Parameters.AddWithValue("?", value);
 
-                reader = sentinelDBCmd.ExecuteReader();
+                reader = clientDBCmd.ExecuteReader();
 
                 if (reader.Read())
                 {
@@ -215,7 +215,7 @@ namespace ComplexSync
             try
             {
                 if (reader != null) reader.Close();
-                sentinelDBConn.Close();
+                clientDBConn.Close();
             }
             catch
             {
