@@ -53,9 +53,8 @@ namespace SendEmail
                     // because the decoder returns its input on failure.
                     DbConnectionString = DecryptConnectionString(RegKey.GetValue("DbConnectionString").ToString());
                 }
-                catch (Exception Ex)
+                catch (Exception)
                 {
-                    string errorMessage = Ex.Message;
                     DbConnectionString = RegKey.GetValue("DbConnectionString").ToString();
                 }
                 RegKey.Close();
@@ -70,15 +69,15 @@ namespace SendEmail
                 //Get Values from Settings Table
 
                 OleDbDataReader myReader;
-                string strSQL;
+                string strSetting;
 
                 try
                 {
-                    strSQL = "SMTPServer";
+                    strSetting = "SMTPServer";
 
                     // A setting with no row keeps its default: empty for the server and addresses,
                     // "25" for the port.
-                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSQL + "'";
+                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSetting + "'";
                     myReader = cmdOleDbCommand.ExecuteReader();
                     if (myReader.Read())
                     {
@@ -87,8 +86,8 @@ namespace SendEmail
                     myReader.Close();
 
 
-                    strSQL = "Email";
-                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSQL + "'";
+                    strSetting = "Email";
+                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSetting + "'";
                     myReader = cmdOleDbCommand.ExecuteReader();
                     if (myReader.Read())
                     {
@@ -97,8 +96,8 @@ namespace SendEmail
                     myReader.Close();
 
 
-                    strSQL = "FromEmail";
-                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSQL + "'";
+                    strSetting = "FromEmail";
+                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSetting + "'";
                     myReader = cmdOleDbCommand.ExecuteReader();
                     if (myReader.Read())
                     {
@@ -106,8 +105,8 @@ namespace SendEmail
                     }
                     myReader.Close();
 
-                    strSQL = "SMTPPort";
-                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSQL + "'";
+                    strSetting = "SMTPPort";
+                    cmdOleDbCommand.CommandText = "SELECT [Value] FROM [Settings] WHERE [Setting]='" + strSetting + "'";
                     myReader = cmdOleDbCommand.ExecuteReader();
                     if (myReader.Read())
                     {
@@ -120,8 +119,7 @@ namespace SendEmail
                 catch (Exception Ex)
                 {
 
-                    string strEx = Ex.Message;
-                    Console.WriteLine(strEx);
+                    Console.WriteLine(Ex.Message);
                     // Any settings query failure prints the message and exits with code 1 without
                     // sending mail.
                     Environment.ExitCode = 1;
@@ -160,9 +158,7 @@ namespace SendEmail
                 // produce an empty type name in the body.
                 intType = Convert.ToInt32(eventType);
                 eventType = GetEventTypeFromCode(intType);
-                string messageText = "";
-
-                messageText = "Message Type: " + eventType + Environment.NewLine;
+                string messageText = "Message Type: " + eventType + Environment.NewLine;
                 messageText = messageText + "Message Code: " + messageCode + Environment.NewLine;
                 messageText = messageText + messageTitle + Environment.NewLine + messageBody + Environment.NewLine;
 
