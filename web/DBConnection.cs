@@ -29,9 +29,8 @@ public class DBConnection
             if (_dbConn == null)
             {
                 _dbConn = ConfigurationManager.ConnectionStrings["DatabaseConnection"].ConnectionString;
-                string oldConn = _dbConn;
                 if (!_dbConn.Contains("Provider"))
-                    _dbConn = DecryptConnectionString(oldConn);
+                    _dbConn = DecryptConnectionString(_dbConn);
                 // The test open throws away any failure, so a bad string is still cached and
                 // returned.
                 try

@@ -17,16 +17,13 @@ public class DataSetConfiguration
     {
         get
         {
-            DataSet ds = new DataSet();
-            dsPrinters dschar_type = new dsPrinters();
-            // The typed set replaces the plain DataSet, so Fill lands in its schema-defined table
-            // whenever the table name matches.
-            ds = dschar_type;
+            // Fill lands in the typed set's schema-defined table whenever the table name matches.
+            DataSet ds = new dsPrinters();
 
             string sqlStmt = "SELECT * FROM QPrinters";
             OleDbConnection DBConn = new OleDbConnection(DBConnection.ConnectionString);
-            OleDbDataAdapter QuotaAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
-            QuotaAdpt.Fill(ds, "QPrinters");
+            OleDbDataAdapter DBAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
+            DBAdpt.Fill(ds, "QPrinters");
 
             return ds;
         }
@@ -39,14 +36,12 @@ public class DataSetConfiguration
     {
         get
         {
-            DataSet ds = new DataSet();
-            dsUsers dschar_type = new dsUsers();
-            ds = dschar_type;
+            DataSet ds = new dsUsers();
 
             string sqlStmt = "SELECT * FROM QUsers";
             OleDbConnection DBConn = new OleDbConnection(DBConnection.ConnectionString);
-            OleDbDataAdapter QuotaAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
-            QuotaAdpt.Fill(ds, "QUsers");
+            OleDbDataAdapter DBAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
+            DBAdpt.Fill(ds, "QUsers");
             return ds;
         }
     }
@@ -58,14 +53,12 @@ public class DataSetConfiguration
     {
         get
         {
-            DataSet ds = new DataSet();
-            dsBillcodes dschar_type = new dsBillcodes();
-            ds = dschar_type;
+            DataSet ds = new dsBillcodes();
 
             string sqlStmt = "SELECT * FROM QBillcodes";
             OleDbConnection DBConn = new OleDbConnection(DBConnection.ConnectionString);
-            OleDbDataAdapter QuotaAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
-            QuotaAdpt.Fill(ds, "QBillcodes");
+            OleDbDataAdapter DBAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
+            DBAdpt.Fill(ds, "QBillcodes");
             return ds;
         }
     }
@@ -77,16 +70,14 @@ public class DataSetConfiguration
     {
         get
         {
-            DataSet ds = new DataSet();
-            dsReports dschar_type = new dsReports();
-            ds = dschar_type;
+            DataSet ds = new dsReports();
 
             // The hyphen in the name forces square brackets in SQL. The Fill table name has to
             // match the dsReports table exactly.
             string sqlStmt = "SELECT * FROM [QR-Printers]";
             OleDbConnection DBConn = new OleDbConnection(DBConnection.ConnectionString);
-            OleDbDataAdapter QuotaAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
-            QuotaAdpt.Fill(ds, "QR-Printers");
+            OleDbDataAdapter DBAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
+            DBAdpt.Fill(ds, "QR-Printers");
 
             return ds;
         }
@@ -96,14 +87,12 @@ public class DataSetConfiguration
     {
         get
         {
-            DataSet ds = new DataSet();
-            dsReports dschar_type = new dsReports();
-            ds = dschar_type;
+            DataSet ds = new dsReports();
 
             string sqlStmt = "SELECT * FROM [QR-Users]";
             OleDbConnection DBConn = new OleDbConnection(DBConnection.ConnectionString);
-            OleDbDataAdapter QuotaAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
-            QuotaAdpt.Fill(ds, "QR-Users");
+            OleDbDataAdapter DBAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
+            DBAdpt.Fill(ds, "QR-Users");
 
             return ds;
         }
@@ -113,14 +102,12 @@ public class DataSetConfiguration
     {
         get
         {
-            DataSet ds = new DataSet();
-            dsReports dschar_type = new dsReports();
-            ds = dschar_type;
+            DataSet ds = new dsReports();
 
             string sqlStmt = "SELECT * FROM [QR-Billcodes]";
             OleDbConnection DBConn = new OleDbConnection(DBConnection.ConnectionString);
-            OleDbDataAdapter QuotaAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
-            QuotaAdpt.Fill(ds, "QR-Billcodes");
+            OleDbDataAdapter DBAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
+            DBAdpt.Fill(ds, "QR-Billcodes");
 
             return ds;
         }
@@ -130,14 +117,12 @@ public class DataSetConfiguration
     {
         get
         {
-            DataSet ds = new DataSet();
-            dsReports dschar_type = new dsReports();
-            ds = dschar_type;
+            DataSet ds = new dsReports();
 
             string sqlStmt = "SELECT * FROM [QR-Pages]";
             OleDbConnection DBConn = new OleDbConnection(DBConnection.ConnectionString);
-            OleDbDataAdapter QuotaAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
-            QuotaAdpt.Fill(ds, "QR-Pages");
+            OleDbDataAdapter DBAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
+            DBAdpt.Fill(ds, "QR-Pages");
 
             return ds;
         }
@@ -164,9 +149,7 @@ public class DataSetConfiguration
     /// </summary>
     public static DataSet GetRDS(int pType, ArrayList pStatus, ArrayList pDateFrom, ArrayList pDateTo, ArrayList pPrinter, ArrayList pUser, ArrayList pBillcode, ArrayList pOrganization, ArrayList pCompany, ArrayList pDepartment, ArrayList pGroup)
     {
-        DataSet ds = new DataSet();
-        dsReports dschar_type = new dsReports();
-        ds = dschar_type;
+        DataSet ds = new dsReports();
 
         string sql_status = "";
         string sql_date_from = "";
@@ -376,8 +359,8 @@ public class DataSetConfiguration
         }
         // The table name must match a dsReports table so the rows go into the typed table.
         OleDbConnection DBConn = new OleDbConnection(DBConnection.ConnectionString);
-        OleDbDataAdapter QuotaAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
-        QuotaAdpt.Fill(ds, strTable);
+        OleDbDataAdapter DBAdpt = new OleDbDataAdapter(sqlStmt, DBConn);
+        DBAdpt.Fill(ds, strTable);
 
         return ds;
     }
