@@ -128,14 +128,14 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         if (!IsPostBack)
         {
 
-            InitDeviceDetailsView2();
+            LoadDevicePrices();
             CheckActivityFrom();
             CheckActivityTo();
         }
 
     }
 
-    private void InitDeviceDetailsView2()
+    private void LoadDevicePrices()
     {
 
         OleDbConnection conn = new OleDbConnection();
@@ -186,8 +186,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         }
         catch (Exception ex)
         {
-            string strX = ex.Message;
-            Send_ClientAlert(strX);
+            Send_ClientAlert(ex.Message);
         }
         finally
         {
@@ -218,17 +217,16 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             {
 
                 string strBoundFieldName = "txtPrice" + dr["ID"].ToString();
-                TemplateField templeteField = new TemplateField();
-                templeteField.HeaderText = dr["PrinterType"].ToString();
-                templeteField.EditItemTemplate = new GridVewDetailTemplate("", strBoundFieldName, false);
-                templeteField.InsertItemTemplate = new GridVewDetailTemplate("", strBoundFieldName, false);
-                templeteField.ItemTemplate = new GridVewDetailTemplate("", strBoundFieldName, false);
-                DetailsView1.Fields.Add(templeteField);
+                TemplateField templateField = new TemplateField();
+                templateField.HeaderText = dr["PrinterType"].ToString();
+                templateField.EditItemTemplate = new GridVewDetailTemplate("", strBoundFieldName, false);
+                templateField.InsertItemTemplate = new GridVewDetailTemplate("", strBoundFieldName, false);
+                templateField.ItemTemplate = new GridVewDetailTemplate("", strBoundFieldName, false);
+                DetailsView1.Fields.Add(templateField);
             }
         }
-        catch (Exception ex)
+        catch (Exception)
         {
-            string strX = ex.Message;
 
         }
         finally
@@ -281,9 +279,9 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             {
                 string[] strNames;
                 strNames = strName.Split(new char[] { ';' });
-                foreach (string strN1 in strNames)
+                foreach (string strServerName in strNames)
                 {
-                    strName = strN1;
+                    strName = strServerName;
                     uint Size = InitPrinterInfo1(ref pInfo, strName);
                     for (int x = 0; x < Size; x++)
                     {
@@ -345,9 +343,9 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             {
                 string[] strNames;
                 strNames = strName.Split(new char[] { ';' });
-                foreach (string strN1 in strNames)
+                foreach (string strServerName in strNames)
                 {
-                    strName = strN1;
+                    strName = strServerName;
                     uint Size = InitPrinterInfo1(ref pInfo, strName);
                     for (int x = 0; x < Size; x++)
                     {
@@ -522,18 +520,17 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             strPrinterName = ((TextBox)DetailsView1.FindControl("TxtCopierName")).Text.ToString();
             if (strPrinterName.Trim() == "")
             {
-                string strtemp1 = "Copier Name must be defined.";
-                Send_ClientAlert(strtemp1);
+                Send_ClientAlert("Copier Name must be defined.");
                 e.Cancel = true;
                 return;
             }
         }
 
-        string iDefPrintCopy = "0";
+        string strDefPrintCopy = "0";
         if (strCopyPrint == "2")
         {
-            int strDefPrintCopy = ((RadioButtonList)DetailsView1.FindControl("rlstDefaultPrintCopy")).SelectedIndex;
-            iDefPrintCopy = strDefPrintCopy.ToString();
+            int iDefPrintCopy = ((RadioButtonList)DetailsView1.FindControl("rlstDefaultPrintCopy")).SelectedIndex;
+            strDefPrintCopy = iDefPrintCopy.ToString();
         }
 
         string strWhereIPAddress = null;
@@ -559,8 +556,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
                     ivalueCount = (int)cmdtemp.ExecuteScalar();
                     if (ivalueCount != 0)
                     {
-                        string strtemp = "The " + strPrinterName + " printer already exist.";
-                        Send_ClientAlert(strtemp);
+                        Send_ClientAlert("The " + strPrinterName + " printer already exist.");
                         e.Cancel = true;
                         return;
                     }
@@ -570,8 +566,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
 
                     if (ivalueCount != 0)
                     {
-                    string strtemp = "The " + strPrinterName + " printer already exists with other device.";
-                    Send_ClientAlert(strtemp);
+                    Send_ClientAlert("The " + strPrinterName + " printer already exists with other device.");
                     e.Cancel = true;
                     return;
                 }
@@ -585,8 +580,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
                     {
                         if (!IsSamePrinterPort(drtemp["Printer"].ToString(), strPrinterName))
                         {
-                            string strtemp = "The " + strPrinterName + " has different port.";
-                            Send_ClientAlert(strtemp);
+                            Send_ClientAlert("The " + strPrinterName + " has different port.");
                             e.Cancel = true;
                             return;
                         }
@@ -635,7 +629,6 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             }
 
             xListControls.xListBox lstUsers = (xListControls.xListBox)DetailsView1.FindControl("lstUsers");
-            int icount = lstUsers.Items.Count;
             foreach (ListItem li in lstUsers.Items)
             {
                 strSqltemp = "INSERT INTO [Permissions] ([PrinterName], [UserName]) VALUES(?, ?)";
@@ -672,19 +665,19 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         string strPrinterType = ((DropDownList)DetailsView1.FindControl("ddlPrinterTypes")).SelectedValue.ToString();
         int selectedIndex = ((RadioButtonList)DetailsView1.FindControl("rlstPermissions")).SelectedIndex;
 
-        string strDefaultPermision = selectedIndex.ToString();
+        string strDefaultPermission = selectedIndex.ToString();
 
         bool bCheck = ((CheckBox)DetailsView1.FindControl("chkCountPsPcl")).Checked;
-        string bC1 = (bCheck.ToString() == "True") ? "1" : "0";
+        string strCountPsPcl = (bCheck.ToString() == "True") ? "1" : "0";
 
         bCheck = ((CheckBox)DetailsView1.FindControl("chkSupportFtpMail")).Checked;
-        string bC2 = (bCheck.ToString() == "True") ? "1" : "0";
+        string strSupportFtpMail = (bCheck.ToString() == "True") ? "1" : "0";
 
         bCheck = ((CheckBox)DetailsView1.FindControl("chkSnmpCounter")).Checked;
-        string bC3 = (bCheck.ToString() == "True") ? "1" : "0";
+        string strSnmpCounter = (bCheck.ToString() == "True") ? "1" : "0";
 
         bCheck = ((CheckBox)DetailsView1.FindControl("chkOpenCopier")).Checked;
-        string bC4 = (bCheck.ToString() == "True") ? "1" : "0";
+        string strOpenCopier = (bCheck.ToString() == "True") ? "1" : "0";
 
         selectedIndex = ((RadioButtonList)DetailsView1.FindControl("rlstActivityTimeFrom")).SelectedIndex;
         string strActiveTimeFrom = selectedIndex.ToString();
@@ -692,13 +685,13 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         string strActiveTimeTo = selectedIndex.ToString();
 
         bCheck = ((CheckBox)DetailsView1.FindControl("chkDeleteJobOnError")).Checked;
-        string bC5 = (bCheck.ToString() == "True") ? "1" : "0";
+        string strDeleteJobOnError = (bCheck.ToString() == "True") ? "1" : "0";
 
         bCheck = ((CheckBox)DetailsView1.FindControl("chkSupportDuplex")).Checked;
-        string bC6 = (bCheck.ToString() == "True") ? "1" : "0";
+        string strSupportDuplex = (bCheck.ToString() == "True") ? "1" : "0";
 
         bCheck = ((CheckBox)DetailsView1.FindControl("chkTouchScreen")).Checked;
-        string bC7 = (bCheck.ToString() == "True") ? "1" : "0";
+        string strTouchScreen = (bCheck.ToString() == "True") ? "1" : "0";
 
         string strDescription = "";
         string strFixedCost = "";
@@ -752,25 +745,25 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         SqlDataSource1.UpdateParameters.Add("HeavyDutyPrinter", strHeavyDutyPrinter);
         SqlDataSource1.UpdateParameters.Add("PrinterType", strPrinterType);
         SqlDataSource1.UpdateParameters.Add("CopyPrint", strCopyPrint);
-        SqlDataSource1.UpdateParameters.Add("DefaultPermission", strDefaultPermision);
+        SqlDataSource1.UpdateParameters.Add("DefaultPermission", strDefaultPermission);
         SqlDataSource1.UpdateParameters.Add("MaxPagesToConfirm", strMaxPagesToConfirm);
         SqlDataSource1.UpdateParameters.Add("MaxPagesToChangePrinter", strMaxPagesToChangePrinter);
         SqlDataSource1.UpdateParameters.Add("ForceBillCode", strForceBillCode);
-        SqlDataSource1.UpdateParameters.Add("CountPsPcl", bC1);
-        SqlDataSource1.UpdateParameters.Add("SupportDuplex", bC6);
-        SqlDataSource1.UpdateParameters.Add("SupportFtpMail", bC2);
-        SqlDataSource1.UpdateParameters.Add("SnmpCounter", bC3);
-        SqlDataSource1.UpdateParameters.Add("DeleteJobOnError", bC5);
-        SqlDataSource1.UpdateParameters.Add("OpenCopier", bC4);
+        SqlDataSource1.UpdateParameters.Add("CountPsPcl", strCountPsPcl);
+        SqlDataSource1.UpdateParameters.Add("SupportDuplex", strSupportDuplex);
+        SqlDataSource1.UpdateParameters.Add("SupportFtpMail", strSupportFtpMail);
+        SqlDataSource1.UpdateParameters.Add("SnmpCounter", strSnmpCounter);
+        SqlDataSource1.UpdateParameters.Add("DeleteJobOnError", strDeleteJobOnError);
+        SqlDataSource1.UpdateParameters.Add("OpenCopier", strOpenCopier);
         SqlDataSource1.UpdateParameters.Add("PrinterBudgetUnit", strUnit);
         SqlDataSource1.UpdateParameters.Add("FixedMonthlyRentalCost", strFixedCost);
         SqlDataSource1.UpdateParameters.Add("AdjustCopy", strAdjust);
-        SqlDataSource1.UpdateParameters.Add("DefaultPrintCopy", iDefPrintCopy);
+        SqlDataSource1.UpdateParameters.Add("DefaultPrintCopy", strDefPrintCopy);
         SqlDataSource1.UpdateParameters.Add("ActiveFromTime", strActivityFrom);
         SqlDataSource1.UpdateParameters.Add("ActiveToTime", strActivityTo);
         SqlDataSource1.UpdateParameters.Add("TimeOutCopy", strTimeOutCopy);
         SqlDataSource1.UpdateParameters.Add("Site", strSite);
-        SqlDataSource1.UpdateParameters.Add("HVersion", bC7);
+        SqlDataSource1.UpdateParameters.Add("HVersion", strTouchScreen);
         SqlDataSource1.UpdateParameters.Add("IPAddress", strIPAddress);
         if (strWhereIPAddress != null)
         {
@@ -1037,7 +1030,7 @@ public partial class DeviceViewEdit : System.Web.UI.Page
         int selIndx = ((DropDownList)DetailsView1.FindControl("ddlCopyPrint")).SelectedIndex;
         DropDownList ddlPrinters = DetailsView1.FindControl("ddlPrinters") as DropDownList;
         TextBox TxtCopierName = DetailsView1.FindControl("TxtCopierName") as TextBox;
-        RadioButtonList rlstPagesFrom = DetailsView1.FindControl("rlstDefaultPrintCopy") as RadioButtonList;
+        RadioButtonList rlstDefaultPrintCopy = DetailsView1.FindControl("rlstDefaultPrintCopy") as RadioButtonList;
         Label lblDefPrintCopy = DetailsView1.FindControl("lblDefPrintCopy") as Label;
 
         switch (selIndx)
@@ -1045,19 +1038,19 @@ public partial class DeviceViewEdit : System.Web.UI.Page
             case 0:
                 ddlPrinters.Enabled = true;
                TxtCopierName.Enabled = false;
-               rlstPagesFrom.Visible = false;
+               rlstDefaultPrintCopy.Visible = false;
                lblDefPrintCopy.Visible = false;
                 break;
             case 1:
                 ddlPrinters.Enabled = false;
                 TxtCopierName.Enabled = true;
-                rlstPagesFrom.Visible = false;
+                rlstDefaultPrintCopy.Visible = false;
                 lblDefPrintCopy.Visible = false;
                 break;
             case 2:
                ddlPrinters.Enabled = true;
                TxtCopierName.Enabled = false;
-               rlstPagesFrom.Visible = true;
+               rlstDefaultPrintCopy.Visible = true;
                lblDefPrintCopy.Visible = true;
                 break;
             default:
