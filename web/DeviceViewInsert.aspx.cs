@@ -86,15 +86,15 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
 
         while (rd.Read())
         {
-            string lblString = "txtPrice" + rd["ID"].ToString();
+            string strPriceTextBoxID = "txtPrice" + rd["ID"].ToString();
             TemplateField col;
             col = new TemplateField();
             col.HeaderText = rd["PrinterType"].ToString();
             
            
-            col.ItemTemplate = new GridVewDetailTemplate("", lblString, false);
-            col.EditItemTemplate = new GridVewDetailTemplate("", lblString, false);
-            col.InsertItemTemplate = new GridVewDetailTemplate("", lblString, false);
+            col.ItemTemplate = new GridVewDetailTemplate("", strPriceTextBoxID, false);
+            col.EditItemTemplate = new GridVewDetailTemplate("", strPriceTextBoxID, false);
+            col.InsertItemTemplate = new GridVewDetailTemplate("", strPriceTextBoxID, false);
 
             DetailsView1.Fields.Add(col);
 
@@ -243,9 +243,9 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
             // If cluster name isn't exist then list local printers
             if (string.IsNullOrEmpty(strServerName))
             {
-                foreach (string fPrinters in PrinterSettings.InstalledPrinters)
+                foreach (string strPrinter in PrinterSettings.InstalledPrinters)
                 {
-                    listPrinters.Add(fPrinters);
+                    listPrinters.Add(strPrinter);
                    
                 }
             }
@@ -320,9 +320,9 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         // If cluster name isn't exist then list local printers
         if (string.IsNullOrEmpty(strServerName))
         {
-            foreach (string fPrinters in PrinterSettings.InstalledPrinters)
+            foreach (string strPrinter in PrinterSettings.InstalledPrinters)
             {
-                listPrinters.Add(fPrinters);
+                listPrinters.Add(strPrinter);
 
             }
         }
@@ -380,7 +380,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         string strMaxPagesToChangePrinter = ((Maskedtextbox)DetailsView1.FindControl("txtMaxPagesToChangePrinter")).Text;
         string strForceBillCode = ((Maskedtextbox)DetailsView1.FindControl("txtForceBillCode")).Text;
         string strPrinterBudgetUnit = ((TextBox)DetailsView1.FindControl("txtPrinterBudgetUnit")).Text;
-        string strFixedMonthlyRepCost = ((TextBox)DetailsView1.FindControl("txtFixedMonthlyRentalCost")).Text;
+        string strFixedMonthlyRentalCost = ((TextBox)DetailsView1.FindControl("txtFixedMonthlyRentalCost")).Text;
 
 
 
@@ -436,8 +436,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
             PrinterName = ((TextBox)DetailsView1.FindControl("TxtCopierName")).Text.ToString();
             if (PrinterName.Trim() == "")
             {
-                string msg = "Copier Name must be defined.";
-                Send_ClientAlert(msg);
+                Send_ClientAlert("Copier Name must be defined.");
                 e.Cancel = true;
                 return;
             }
@@ -465,8 +464,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
                     cnt = (int)cmd.ExecuteScalar();
                     if (cnt != 0)
                     {
-                        string sError = "The " + PrinterName + " printer already exist.";
-                        Send_ClientAlert(sError);
+                        Send_ClientAlert("The " + PrinterName + " printer already exist.");
                         e.Cancel = true;
                         return;
                     }
@@ -478,8 +476,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
                     {
                         if (!IsSamePrinterPort(rd["Printer"].ToString(), PrinterName))
                         {
-                            string sError = "The " + PrinterName + " has different port.";
-                            Send_ClientAlert(sError);
+                            Send_ClientAlert("The " + PrinterName + " has different port.");
                             e.Cancel = true;
                             return;
                         }
@@ -496,8 +493,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
                         cnt = (int)cmd.ExecuteScalar();
                         if (cnt != 0)
                         {
-                            string sError = "The " + PrinterName + " printer already exist.";
-                            Send_ClientAlert(sError);
+                            Send_ClientAlert("The " + PrinterName + " printer already exist.");
                             e.Cancel = true;
                             return;
                         }
@@ -523,7 +519,6 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
 
                 // Insert the users
                 xListBox lstBox = (xListBox)DetailsView1.FindControl("lstUsers");
-                int intLstBoxItems = lstBox.Items.Count;
 
                 foreach (ListItem item in lstBox.Items)
                 {
@@ -585,7 +580,7 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         SqlDataSource1.InsertParameters.Add("DeleteJobOnError", DeleteJobOnError);
         SqlDataSource1.InsertParameters.Add("OpenCopier", OpenCopier);
         SqlDataSource1.InsertParameters.Add("PrinterBudgetUnit", strPrinterBudgetUnit);
-        SqlDataSource1.InsertParameters.Add("FixedMonthlyRentalCost", strFixedMonthlyRepCost);
+        SqlDataSource1.InsertParameters.Add("FixedMonthlyRentalCost", strFixedMonthlyRentalCost);
         SqlDataSource1.InsertParameters.Add("AdjustCopy", AdjustCopy);
         SqlDataSource1.InsertParameters.Add("DefaultPrintCopy", defaultPrintCopy);
 
@@ -734,8 +729,8 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
     protected void ChangePrintProcUDP(string strPrinterName, string strPrintProcessor, string strDataType)
     {
         String sendString = "cmd02:" + strPrinterName + ";" + strPrintProcessor + ";" + strDataType;
-        string sHostName = Dns.GetHostByName(Dns.GetHostName()).AddressList.GetValue(0).ToString();
-        IPEndPoint RemoteIpEndPoint = new IPEndPoint(IPAddress.Parse(sHostName), 7001);
+        string sHostAddress = Dns.GetHostByName(Dns.GetHostName()).AddressList.GetValue(0).ToString();
+        IPEndPoint RemoteIpEndPoint = new IPEndPoint(IPAddress.Parse(sHostAddress), 7001);
         UdpClient udpClient = new UdpClient();
 
         Byte[] sendBytes = Encoding.ASCII.GetBytes(sendString);
@@ -775,8 +770,8 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
             {
                 port = port.Substring(port.IndexOf('_') + 1);
             }
-            TextBox t = DetailsView1.FindControl("TxtPortName") as TextBox;
-            t.Text = port;
+            TextBox txtPortName = DetailsView1.FindControl("TxtPortName") as TextBox;
+            txtPortName.Text = port;
         }
         finally
         {
@@ -822,11 +817,11 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         uint pcReturned = 0;
 
 
-        bool tf = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_NAME, @"\\" + Serv, 1, new IntPtr(0), 0, ref pcbNeeded, ref pcReturned);
+        bool bRet = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_NAME, @"\\" + Serv, 1, new IntPtr(0), 0, ref pcbNeeded, ref pcReturned);
 
         IntPtr pAddr = Marshal.AllocHGlobal((int)pcbNeeded);
-        tf = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_NAME, @"\\" + Serv, 1, pAddr, pcbNeeded, ref pcbNeeded, ref pcReturned);
-        if (tf)
+        bRet = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_NAME, @"\\" + Serv, 1, pAddr, pcbNeeded, ref pcbNeeded, ref pcReturned);
+        if (bRet)
         {
             Info1 = new PRINTER_INFO_1[pcReturned];
             Int64 pInt = pAddr.ToInt64();
@@ -844,13 +839,13 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
 
     protected string GetPrinterName(string strPrinterShare)
     {
-        string strPortName = "";
+        string strPrinterName = "";
         int n = Convert.ToInt32(OpenPrinter(strPrinterShare, out hPrinter, ref PrinterValues));
         if (n == 0)
         {
             lastError = Marshal.GetLastWin32Error();
             
-            return strPortName;
+            return strPrinterName;
         }
 
         GetPrinter(hPrinter, 2, IntPtr.Zero, 0, out nBytesNeeded);
@@ -869,17 +864,17 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
             lastError = Marshal.GetLastWin32Error();
             Marshal.FreeHGlobal(ptrPrinterInfo);
             ClosePrinter(hPrinter);
-            return strPortName;
+            return strPrinterName;
         }
 
         // GetPrinterA's strings are ANSI, which the structure's LPTStr fields would read as Unicode on Windows
         pinfo.pPrinterName = Marshal.PtrToStringAnsi(Marshal.ReadIntPtr(ptrPrinterInfo, (int)Marshal.OffsetOf(typeof(PRINTER_INFO_2), "pPrinterName")));
-        strPortName = pinfo.pPrinterName;
+        strPrinterName = pinfo.pPrinterName;
         Marshal.FreeHGlobal(ptrPrinterInfo);
 
         ClosePrinter(hPrinter);
 
-        return strPortName;
+        return strPrinterName;
     }
 
 
@@ -982,21 +977,21 @@ public class DeviceViewInsert : System.Web.UI.Page, System.Web.SessionState.IReq
         command.Connection = conn;
         command.CommandText = "Select * from [Settings] where [Setting]='SupportMultiServers'";
         OleDbDataReader rd = command.ExecuteReader();
-        TextBox Site = DetailsView1.FindControl("TxtSite") as TextBox;
+        TextBox txtSite = DetailsView1.FindControl("TxtSite") as TextBox;
         if (rd.Read())
         {
             if (rd["Value"].ToString() == "1")
             {
-                Site.Enabled = true;
+                txtSite.Enabled = true;
             }
             else
             {
-                Site.Enabled = false;
+                txtSite.Enabled = false;
             }
         }
         else
         {
-            Site.Enabled = false;
+            txtSite.Enabled = false;
         }
         conn.Close();
     }
