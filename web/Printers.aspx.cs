@@ -184,7 +184,7 @@ public partial class Printers : System.Web.UI.Page
         OleDbConnection ocn = new OleDbConnection(DBConnection.ConnectionString);
         OleDbCommand ocd;
         OleDbDataReader odr;
-        string addres = "";
+        string address = "";
 
         try
         {
@@ -194,7 +194,7 @@ public partial class Printers : System.Web.UI.Page
             odr = ocd.ExecuteReader();
             if (odr.Read())
             {
-                addres = odr[0].ToString();
+                address = odr[0].ToString();
             }
             odr.Close();
         }
@@ -202,7 +202,7 @@ public partial class Printers : System.Web.UI.Page
         {
             ocn.Close();
         }
-        if (String.IsNullOrEmpty(addres))
+        if (String.IsNullOrEmpty(address))
         {
             count = InitPrinterInfo2(ref pi2);
             DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer = " + count + "\r\n");
@@ -257,21 +257,21 @@ public partial class Printers : System.Web.UI.Page
 
                 if (!IsPostBack)
                 {
-                    MyCustomConfigurationHandler uh;
-                    uh = (MyCustomConfigurationHandler)
+                    MyCustomConfigurationHandler configObject;
+                    configObject = (MyCustomConfigurationHandler)
                          ConfigurationManager.GetSection("customSection/settings");
-                    lblUserMsg.ForeColor = uh.UsrMsgForeColor;
+                    lblUserMsg.ForeColor = configObject.UsrMsgForeColor;
                 }
             }
         }
         else
         {
-            if (addres.Contains(";"))
+            if (address.Contains(";"))
             {
                 string[] addresses;
                 int i;
 
-                addresses = addres.Split(';');
+                addresses = address.Split(';');
 
                 dtPrinters.Columns.Add("Printer", System.Type.GetType("System.String"));
                 dtPrinters.Columns.Add("Device", System.Type.GetType("System.String"));
@@ -280,9 +280,9 @@ public partial class Printers : System.Web.UI.Page
 
                 for (i = 0; i < addresses.Length; i++)
                 {
-                    addres = addresses[i];
-                    count = InitPrinterInfo1(ref pi1, addres);
-                    DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer on " + addres + " = " + count + "\r\n");
+                    address = addresses[i];
+                    count = InitPrinterInfo1(ref pi1, address);
+                    DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer on " + address + " = " + count + "\r\n");
                     if (count > 0)
                     {
                         try
@@ -325,16 +325,16 @@ public partial class Printers : System.Web.UI.Page
 
                 if (!IsPostBack)
                 {
-                    MyCustomConfigurationHandler uh;
-                    uh = (MyCustomConfigurationHandler)
+                    MyCustomConfigurationHandler configObject;
+                    configObject = (MyCustomConfigurationHandler)
                          ConfigurationManager.GetSection("customSection/settings");
-                    lblUserMsg.ForeColor = uh.UsrMsgForeColor;
+                    lblUserMsg.ForeColor = configObject.UsrMsgForeColor;
                 }
-            }// if (addres.Contains(";"))
+            }// if (address.Contains(";"))
             else
             {
-                count = InitPrinterInfo1(ref pi1, addres);
-                DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer on " + addres + " = " + count + "\r\n");
+                count = InitPrinterInfo1(ref pi1, address);
+                DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer on " + address + " = " + count + "\r\n");
                 if (count > 0)
                 {
 
@@ -381,13 +381,13 @@ public partial class Printers : System.Web.UI.Page
 
                     if (!IsPostBack)
                     {
-                        MyCustomConfigurationHandler uh;
-                        uh = (MyCustomConfigurationHandler)
+                        MyCustomConfigurationHandler configObject;
+                        configObject = (MyCustomConfigurationHandler)
                              ConfigurationManager.GetSection("customSection/settings");
-                        lblUserMsg.ForeColor = uh.UsrMsgForeColor;
+                        lblUserMsg.ForeColor = configObject.UsrMsgForeColor;
                     }
                 }
-            }// else - if no ";" in addres
+            }// else - if no ";" in address
         }
     }
     #endregion
@@ -509,7 +509,6 @@ public partial class Printers : System.Web.UI.Page
 
 
         IntPtr value;
-        IntPtr nextChar;
         DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "InitPrinterInfo2 Entry \r\n");
         //----------------------------------------------------------
         // Step 1
@@ -545,8 +544,7 @@ public partial class Printers : System.Web.UI.Page
             // Step 2
             //---------------------------------------
 
-            nextChar = value;
-            long nValue = nextChar.ToInt64();
+            long nValue = value.ToInt64();
 
             DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer = " + pcReturned + "\r\n");
             for (int i = 0; i < pcReturned; i++)
@@ -572,7 +570,6 @@ public partial class Printers : System.Web.UI.Page
         bool Return;
 
         IntPtr value;
-        IntPtr nextChar;
         DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "PRINTER_INFO_1 Entry to " + Serv + " \r\n");
         //----------------------------------------------------------
         // Step 1
@@ -610,8 +607,7 @@ public partial class Printers : System.Web.UI.Page
             // Step 2
             //---------------------------------------
 
-            nextChar = value;
-            long nValue = nextChar.ToInt64();
+            long nValue = value.ToInt64();
             int i;
             DBConnection.AddToLog(DBConnection.TRC_LEVEL.TRC_INFO, "num Of printer = " + pcReturned + "\r\n");
             for (i = 0; i < pcReturned; i++)

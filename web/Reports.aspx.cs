@@ -86,19 +86,19 @@ public partial class Reports : System.Web.UI.Page
         foreach (Object item in arrayList)
         {
             // Create Instance of a ParameterDiscreteValue for each item
-            ParameterDiscreteValue performanceValue = new ParameterDiscreteValue();
-            performanceValue.Value = item.ToString();
+            ParameterDiscreteValue discreteValue = new ParameterDiscreteValue();
+            discreteValue.Value = item.ToString();
 
             // Add each ParameterDiscreteValue to ParameterValues collection
-            val.Add(performanceValue);
+            val.Add(discreteValue);
         }
 
         // Get Crystal Report Parameter Field using its Name
         ParameterFieldDefinitions defs = reportDocument.DataDefinition.ParameterFields;
-        ParameterFieldDefinition defOffices = defs[Parameter];
+        ParameterFieldDefinition def = defs[Parameter];
 
         // Apply the ParameterValues to the Report's ParameterField
-        defOffices.ApplyCurrentValues(val);
+        def.ApplyCurrentValues(val);
     }
 
     protected void btnExecute_Click(object sender, EventArgs e)
