@@ -23,7 +23,7 @@ public partial class Settings : System.Web.UI.Page
     private string  strADPass           = "";
     private string  strPrintOption      = "";
     private string  strQuotaPolicy      = "";
-    private int     nPolicyFalg         = 0;
+    private int     nPolicyFlag         = 0;
 
     private string UnScramble(string text)
     {
@@ -78,7 +78,7 @@ public partial class Settings : System.Web.UI.Page
         SqlDataSource4.ConnectionString = DBConnection.ConnectionString;
         SqlDataSource5.ConnectionString = DBConnection.ConnectionString;
         string strServiceIni = DBConnection.GetExePath + "Service.ini";
-        Ini.IniFile sentinelExe = new Ini.IniFile(strServiceIni);
+        Ini.IniFile iniService = new Ini.IniFile(strServiceIni);
         // if not exists then return to login page.
         if (Request.Cookies["Admin"] == null)
         {
@@ -247,7 +247,7 @@ public partial class Settings : System.Web.UI.Page
                         {
                             txtIpAddress.Enabled = false;
                         }
-                        txtIpAddress.Text = sentinelExe.IniReadValue("Settings", "IpAddress");
+                        txtIpAddress.Text = iniService.IniReadValue("Settings", "IpAddress");
                     }
                     else if (dr["Setting"].ToString() == "LDAPSync")
                     {
@@ -672,15 +672,15 @@ public partial class Settings : System.Web.UI.Page
             UpdateSetting("UdpPort", txtUdpPort.Text);
             UpdateSetting("PrintOption", ddlPrnOptions.SelectedValue);
             UpdateSetting("QuotaPolicy", ddlQuotaPolicy.SelectedValue);
-            int strEmailLogPropValue = 0;
+            int nEmailLogPropValue = 0;
             foreach (ListItem li in ChkEmailLog.Items)
             {
                 if (li.Selected)
                 {
-                    strEmailLogPropValue += Convert.ToInt32(li.Value);
+                    nEmailLogPropValue += Convert.ToInt32(li.Value);
                 }
             }
-            cmd.CommandText     = string.Format("UPDATE [Settings] SET [Value] = '{0}' WHERE [Setting] = 'EmailLog'", strEmailLogPropValue.ToString());
+            cmd.CommandText     = string.Format("UPDATE [Settings] SET [Value] = '{0}' WHERE [Setting] = 'EmailLog'", nEmailLogPropValue.ToString());
             cmd.ExecuteNonQuery();
             UpdateSetting("SMTPPort", txtEmailPort.Text.ToString());
             cmd.CommandText     = string.Format("UPDATE [Settings] SET [Value] = '{0}' WHERE [Setting] = 'IgnoreIPAfterUser'", Convert.ToInt32(ChkIgnoreIPAfterUser.Checked));
@@ -789,8 +789,8 @@ public partial class Settings : System.Web.UI.Page
             }
 
             string strServiceIni = DBConnection.GetExePath + "Service.ini";
-            Ini.IniFile sentinelExe = new Ini.IniFile(strServiceIni);
-            sentinelExe.IniWriteValue("Settings", "IpAddress", txtIpAddress.Text);
+            Ini.IniFile iniService = new Ini.IniFile(strServiceIni);
+            iniService.IniWriteValue("Settings", "IpAddress", txtIpAddress.Text);
 
             SetUDPPopUpPort(txtUDPPopUpPort.Text);
         }
@@ -805,14 +805,14 @@ public partial class Settings : System.Web.UI.Page
     {
 
         string strUserMsg = "";
-        string strHostName = User.Identity.Name.Substring(User.Identity.Name.LastIndexOf("\\") + 1);
+        string strUserName = User.Identity.Name.Substring(User.Identity.Name.LastIndexOf("\\") + 1);
         OleDbConnection conn = new OleDbConnection(DBConnection.ConnectionString);
         try
         {
             conn.Open();
             OleDbCommand cmd = conn.CreateCommand();
             cmd.CommandText = "SELECT [Msg] FROM [Users] WHERE [User]=?";
-            cmd.Parameters.AddWithValue("@User", strHostName);
+            cmd.Parameters.AddWithValue("@User", strUserName);
             OleDbDataReader reader = cmd.ExecuteReader();
 
             if (reader.Read())
@@ -978,7 +978,7 @@ public partial class Settings : System.Web.UI.Page
         search.SearchRoot = oDE;
         try
         {
-            SearchResult result = search.FindOne();
+            search.FindOne();
             strstatus = "Connection to active directory successfully";
             oDE.Close();
         }
@@ -1083,9 +1083,9 @@ public partial class Settings : System.Web.UI.Page
     }
     protected void Add_Policy_Click(object sender, EventArgs e)
     {
-        nPolicyFalg = 1;
+        nPolicyFlag = 1;
         SetLimitsName();
-        changePolicyDsignTrue();
+        changePolicyDesignTrue();
         txt_Policy_name.Enabled = true;
         Btn_Policy.Visible = true;
         Btn_Update_policy.Visible = false;
@@ -1151,7 +1151,7 @@ public partial class Settings : System.Web.UI.Page
         dr.Close();
         conn.Close();
     }
-    protected void changePolicyDsignTrue()
+    protected void changePolicyDesignTrue()
     {
         lblpolicyname.Visible = true;
         txt_Policy_name.Visible = true;
@@ -1191,7 +1191,7 @@ public partial class Settings : System.Web.UI.Page
        RadIncRes7_1.Visible = true;
        
     }
-    protected void changePolicyDsignFalse()
+    protected void changePolicyDesignFalse()
     {
         lblpolicyname.Visible = false;
         txt_Policy_name.Visible = false;
@@ -1234,12 +1234,12 @@ public partial class Settings : System.Web.UI.Page
     }
     protected void Edit_Policy_Click(object sender, EventArgs e)
     {
-        nPolicyFalg = 2;
+        nPolicyFlag = 2;
         SetLimitsName();
         if (ddlEditQuotaPolicy.SelectedValue.ToString() == "")
             return;
 
-        changePolicyDsignTrue();
+        changePolicyDesignTrue();
         txt_Policy_name.Enabled = false;
         txt_Policy_name.Visible = false;
         lblpolicyname.Visible = false;
@@ -1529,7 +1529,7 @@ public partial class Settings : System.Web.UI.Page
 
             conn.Close();
         }
-        changePolicyDsignFalse();
+        changePolicyDesignFalse();
         SqlDataSource2.DataBind();
         SqlDataSource4.DataBind();
         ddlQuotaPolicy.DataBind();
@@ -1720,13 +1720,13 @@ public partial class Settings : System.Web.UI.Page
         myCom.ExecuteNonQuery();
 
         conn.Close();
-        changePolicyDsignFalse();
+        changePolicyDesignFalse();
     }
     protected void Remove_Policy_Click(object sender, EventArgs e)
     {
         if (ddlEditQuotaPolicy.SelectedValue.ToString() == "")
             return;
-        changePolicyDsignFalse();
+        changePolicyDesignFalse();
         OleDbConnection conn = new OleDbConnection(DBConnection.ConnectionString);
         conn.Open();
         OleDbCommand myCom = new OleDbCommand();
@@ -1849,11 +1849,11 @@ public partial class Settings : System.Web.UI.Page
 
         if (TXT_BillCode.Text != string.Empty)
         {
-            string strNamememp = TXT_BillCode.Text;
+            string strBillCodeSearch = TXT_BillCode.Text;
 
-            Tools.RefineSql(ref strNamememp);
+            Tools.RefineSql(ref strBillCodeSearch);
             string strSelectCol = "BillCode";
-            sqlStatement = String.Format("Select * FROM [BillCodes] WHERE [{0}] LIKE '{1}'", strSelectCol, "%" + strNamememp + "%");
+            sqlStatement = String.Format("Select * FROM [BillCodes] WHERE [{0}] LIKE '{1}'", strSelectCol, "%" + strBillCodeSearch + "%");
         }
 
 
@@ -1948,10 +1948,10 @@ public partial class Settings : System.Web.UI.Page
     }
     protected void GrdLdapView_RowDeleting(object sender, GridViewDeleteEventArgs e)
     {
-        string strLdapField = GrdLdapView.Rows[e.RowIndex].Cells[1].Text;
+        string strSentinelField = GrdLdapView.Rows[e.RowIndex].Cells[1].Text;
         SqlDataSource5.DeleteCommand = " Delete From [LDAP] WHERE [SentinelField]=?";
         SqlDataSource5.DeleteParameters.Clear();
-        SqlDataSource5.DeleteParameters.Add("SentinelField", strLdapField);
+        SqlDataSource5.DeleteParameters.Add("SentinelField", strSentinelField);
         SqlDataSource5.Delete();
         GrdLdapView.DataBind();
     }
