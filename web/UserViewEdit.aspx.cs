@@ -82,8 +82,8 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                     {
                         
                         string Id = r[c].ToString().Substring(5);
-                        OleDbCommand objCommand12 = new OleDbCommand(String.Format("SELECT * FROM [PrinterTypes] WHERE [ID]={0}", Id), conn);
-                        OleDbDataReader myReader2 = objCommand12.ExecuteReader();
+                        OleDbCommand objCommand2 = new OleDbCommand(String.Format("SELECT * FROM [PrinterTypes] WHERE [ID]={0}", Id), conn);
+                        OleDbDataReader myReader2 = objCommand2.ExecuteReader();
                         if (myReader2.Read() == false)
                         {
                             myReader2.Close();
@@ -110,18 +110,17 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
             }
             
             {
-            CommandField TestField2 = new CommandField();
-            TestField2.ShowEditButton = true;
-            TestField2.ButtonType = ButtonType.Button;
-            TestField2.ControlStyle.ForeColor = System.Drawing.Color.Black;
-            UserDetailsView.Fields.Add(TestField2);
+            CommandField EditField = new CommandField();
+            EditField.ShowEditButton = true;
+            EditField.ButtonType = ButtonType.Button;
+            EditField.ControlStyle.ForeColor = System.Drawing.Color.Black;
+            UserDetailsView.Fields.Add(EditField);
             UserDetailsView.DataBind();
             }
         }
         catch (OleDbException ex)
         {
-            string msg = ex.Message;
-            Send_ClientAlert(msg);
+            Send_ClientAlert(ex.Message);
         }
         finally
         {
@@ -158,7 +157,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
         RegisterClientScriptBlock("showSaveMessage",strSB.ToString());
     }
 
-    private string GetSettingValue(string SettingValue)
+    private string GetSettingValue(string SettingName)
     {
         string retVal = "";
         OleDbConnection linkToDB = new OleDbConnection(DBConnection.ConnectionString);
@@ -166,7 +165,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
         linkToDB.Open();
         cmd.Connection = linkToDB;
         cmd.CommandText = "SELECT * FROM [Settings] WHERE [Setting]=?;";
-        cmd.Parameters.AddWithValue("?", SettingValue);
+        cmd.Parameters.AddWithValue("?", SettingName);
         OleDbDataReader result = cmd.ExecuteReader();
         if (result.Read() == true)
         {
@@ -181,14 +180,14 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
     protected void UserDetailsView_RowUpdating(object sender, DetailsViewUpdateEventArgs e)
     {
         // Read the group
-        string globalGroup = "";
+        string Group = "";
         string Descr = "";
         string AlternateMainUser = ""; 
         string TempCardID = "";
         string CardID = "";
         string KeypadCode = "";
-        string Max = "";
-        string Days = "";
+        string MaxPagesToConfirm = "";
+        string ForceBillCode = "";
         string Mail = "";
         string ScanToFolder = "";
         string Department = "";
@@ -273,7 +272,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
         }
         if (e.NewValues["Group"] != null)
         {
-            globalGroup = e.NewValues["Group"].ToString();
+            Group = e.NewValues["Group"].ToString();
         }
         if (e.NewValues["Mail"] != null)
         {
@@ -301,11 +300,11 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
         }
         if (e.NewValues["ForceBillCode"] != null)
         {
-            Days = e.NewValues["ForceBillCode"].ToString();
+            ForceBillCode = e.NewValues["ForceBillCode"].ToString();
         }
          if (e.NewValues["MaxPagesToConfirm"] != null)
         {
-            Max = e.NewValues["MaxPagesToConfirm"].ToString();
+            MaxPagesToConfirm = e.NewValues["MaxPagesToConfirm"].ToString();
         }
         if (e.NewValues["KeypadCode"] != null)
         {
@@ -336,15 +335,15 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
 
             foreach (DataRow holder in holders.Rows)
             {
-                string openClosedStr;
+                string sClearQuery;
                 string sQuery;
                 string sInfo;
-                openClosedStr = "UPDATE [Users] SET [TempCardID] = '' WHERE [User] = ?";
+                sClearQuery = "UPDATE [Users] SET [TempCardID] = '' WHERE [User] = ?";
                 
                 // Execute command
-                OleDbCommand openClosedCmd = new OleDbCommand(openClosedStr, linkToDB);
-                openClosedCmd.Parameters.AddWithValue("?", holder["User"].ToString());
-                openClosedCmd.ExecuteNonQuery();
+                OleDbCommand holderCmd = new OleDbCommand(sClearQuery, linkToDB);
+                holderCmd.Parameters.AddWithValue("?", holder["User"].ToString());
+                holderCmd.ExecuteNonQuery();
                 if (DBConnection.IsAccess() == true)
                 {
                     sQuery = "INSERT INTO Log([Type], [Code], [Event], [Logged], [Info]) VALUES(3, 4006, 'User with such temporary card already exists, move card to new user', NOW(), ?)";
@@ -355,13 +354,13 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                     sQuery = "INSERT INTO Log([Type], [Code], [Event], [Logged], [Info]) VALUES(3, 4006, 'User with such temporary card already exists, move card to new user', GETDATE(), ?)";
                     sInfo = "From [User]: " + holder["User"].ToString() + " to User:" + UserID;
                 }
-                openClosedCmd.CommandText = sQuery;
-                openClosedCmd.Parameters.Clear();
-                openClosedCmd.Parameters.AddWithValue("?", sInfo);
+                holderCmd.CommandText = sQuery;
+                holderCmd.Parameters.Clear();
+                holderCmd.Parameters.AddWithValue("?", sInfo);
 
 
                 // Execute command
-                openClosedCmd.ExecuteNonQuery();
+                holderCmd.ExecuteNonQuery();
             }
 
             // Close database
@@ -381,7 +380,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
         SqlDataSource1.UpdateParameters.Add("AlterMainUser", TypeCode.String, AlternateMainUser);
         SqlDataSource1.UpdateParameters.Add("Descr", TypeCode.String, Descr);
         SqlDataSource1.UpdateParameters.Add("CardID", TypeCode.String, CardID);
-        SqlDataSource1.UpdateParameters.Add("Group", TypeCode.String, globalGroup);
+        SqlDataSource1.UpdateParameters.Add("Group", TypeCode.String, Group);
         SqlDataSource1.UpdateParameters.Add("Mail", TypeCode.String, Mail);
         SqlDataSource1.UpdateParameters.Add("ScanToFolder", TypeCode.String, ScanToFolder);
         SqlDataSource1.UpdateParameters.Add("Company", TypeCode.String, Company);
@@ -399,8 +398,8 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
         SqlDataSource1.UpdateParameters.Add("KeypadCode", TypeCode.String, KeypadCode);
         SqlDataSource1.UpdateParameters.Add("TempCardID", TypeCode.String, TempCardID);
         SqlDataSource1.UpdateParameters.Add("Msg", TypeCode.String, msg);
-        SqlDataSource1.UpdateParameters.Add("ForceBillCode", TypeCode.String, Days);
-        SqlDataSource1.UpdateParameters.Add("MaxPagesToConfirm", TypeCode.String, Max);
+        SqlDataSource1.UpdateParameters.Add("ForceBillCode", TypeCode.String, ForceBillCode);
+        SqlDataSource1.UpdateParameters.Add("MaxPagesToConfirm", TypeCode.String, MaxPagesToConfirm);
         SqlDataSource1.UpdateParameters.Add("QuotaPolicy", TypeCode.String, QuotaPolicy);
 
         //////// UPDATE LIMITS //////
@@ -433,20 +432,16 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
 
         if (UpdateLimits == "1" && policy_ok!= false)
         {
-            OleDbConnection SelQuery34 = new OleDbConnection();
-            SelQuery34.ConnectionString = DBConnection.ConnectionString;
+            OleDbConnection linkToDB = new OleDbConnection();
+            linkToDB.ConnectionString = DBConnection.ConnectionString;
 
             // Open database
-            SelQuery34.Open();
+            linkToDB.Open();
 
             // Set CommandObject
             OleDbCommand CommandObject = new OleDbCommand();
-            OleDbCommand CommandObject2 = new OleDbCommand();
 
-            CommandObject.Connection = SelQuery34;
-
-            
-            CommandObject2.Connection = SelQuery34;
+            CommandObject.Connection = linkToDB;
 
             // Check for policy existance
             CommandObject.CommandText = "SELECT * FROM [QuotaPolicy] WHERE [QuotaPolicyName]=?";
@@ -454,20 +449,20 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                 CommandObject.Parameters.AddWithValue("?", GlobalPolicy);
             else
                 CommandObject.Parameters.AddWithValue("?", QuotaPolicy);
-            OleDbDataReader SelReader34 = CommandObject.ExecuteReader();
-            DataTable SelTable34 = new DataTable();
-            SelTable34.Load(SelReader34);
-            SelReader34.Close();
+            OleDbDataReader policyReader = CommandObject.ExecuteReader();
+            DataTable policyTable = new DataTable();
+            policyTable.Load(policyReader);
+            policyReader.Close();
 
-            if (SelTable34.Rows.Count > 0)
+            if (policyTable.Rows.Count > 0)
             {
-                DataRow SelResult34 = SelTable34.Rows[0];
-                OleDbCommand SelQuery78 = new OleDbCommand("SELECT * FROM [Users] WHERE [User]=?;", SelQuery34);
-                SelQuery78.Parameters.AddWithValue("?", UserID);
-                OleDbDataReader SelResult78 = SelQuery78.ExecuteReader();
+                DataRow policyRow = policyTable.Rows[0];
+                OleDbCommand userCmd = new OleDbCommand("SELECT * FROM [Users] WHERE [User]=?;", linkToDB);
+                userCmd.Parameters.AddWithValue("?", UserID);
+                OleDbDataReader userReader = userCmd.ExecuteReader();
 
-                DataTable schemaTb1 = SelResult78.GetSchemaTable();
-                SelResult78.Read();
+                DataTable schemaTb1 = userReader.GetSchemaTable();
+                userReader.Read();
 
                 foreach (DataRow r in schemaTb1.Rows)
                 {
@@ -478,17 +473,17 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                             Query = Query + ", " + r[c].ToString() + " = ?";
 
                             // curr limit from users
-                            string LimitCount = SelResult78[r[c].ToString()].ToString();
+                            string LimitCount = userReader[r[c].ToString()].ToString();
                             LimitCount = LimitCount.Trim(' ');
                             string totalLimit = "";
                             if (LimitCount != "")
                             {
-                                if (SelResult34[r[c].ToString() + "Type"].ToString() == "0") // delta-policy  inc limit
+                                if (policyRow[r[c].ToString() + "Type"].ToString() == "0") // delta-policy  inc limit
                                 {
-                                    if (SelResult34[r[c].ToString() + "Amount"].ToString() != "")
+                                    if (policyRow[r[c].ToString() + "Amount"].ToString() != "")
                                     {
                                         //inc user limit on policy-limit
-                                        int curr = (Convert.ToInt32(LimitCount) + Convert.ToInt32(SelResult34[r[c].ToString() + "Amount"].ToString()));
+                                        int curr = (Convert.ToInt32(LimitCount) + Convert.ToInt32(policyRow[r[c].ToString() + "Amount"].ToString()));
                                         totalLimit = curr.ToString();
                                     }
                                     else
@@ -501,10 +496,10 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                                 }
                                 else // absolut - limit
                                 {
-                                    if (SelResult34[r[c].ToString() + "Amount"].ToString() != "")
+                                    if (policyRow[r[c].ToString() + "Amount"].ToString() != "")
                                     {
                                         //from policy - limit
-                                        int curr = (Convert.ToInt32(SelResult34[r[c].ToString() + "Amount"].ToString()));
+                                        int curr = (Convert.ToInt32(policyRow[r[c].ToString() + "Amount"].ToString()));
                                         totalLimit = curr.ToString();
                                     }
                                     else
@@ -516,10 +511,10 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                             }
                             else // no user limit(s)
                             {
-                                if (SelResult34[r[c].ToString() + "Amount"].ToString() != "")
+                                if (policyRow[r[c].ToString() + "Amount"].ToString() != "")
                                 {
                                     //take policy - limit
-                                    int curr = (Convert.ToInt32(SelResult34[r[c].ToString() + "Amount"].ToString()));
+                                    int curr = (Convert.ToInt32(policyRow[r[c].ToString() + "Amount"].ToString()));
                                     totalLimit = curr.ToString();
                                 }
                                 else
@@ -537,10 +532,10 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
                         }
                     }
                 }
-                SelResult78.Close();
+                userReader.Close();
             }
             
-            SelQuery34.Close();
+            linkToDB.Close();
         }
         else
         {
@@ -602,7 +597,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
 
             OleDbConnection linkToDB = new OleDbConnection(DBConnection.ConnectionString);
             linkToDB.Open();
-            string SelectedType = "";
+            string SelectedUser = "";
 
             OleDbCommand cmd = new OleDbCommand();
             cmd.Connection = linkToDB;
@@ -611,12 +606,12 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
             OleDbDataReader result = cmd.ExecuteReader();
             if (result.Read() == true)
             {
-                SelectedType = result["Secretary"].ToString();
+                SelectedUser = result["Secretary"].ToString();
             }
-            if (SelectedType != null)
+            if (SelectedUser != null)
             {
                 ddl.ClearSelection();
-                ListItem item = ddl.Items.FindByValue(SelectedType);
+                ListItem item = ddl.Items.FindByValue(SelectedUser);
                 if (item != null)
                 {
                     item.Selected = true;
@@ -641,7 +636,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
 
             OleDbConnection linkToDB = new OleDbConnection(DBConnection.ConnectionString);
             linkToDB.Open();
-            string SelectedType = "";
+            string SelectedUser = "";
 
             OleDbCommand cmd = new OleDbCommand();
             cmd.Connection = linkToDB;
@@ -650,10 +645,10 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
             OleDbDataReader result = cmd.ExecuteReader();
             if (result.Read() == true)
             {
-                SelectedType = result["AlternateUser"].ToString();
+                SelectedUser = result["AlternateUser"].ToString();
             }
             // Set the SelectedValue.
-            if (SelectedType != null)
+            if (SelectedUser != null)
             {
                 // Call ClearSelection to remove the selection from the
                 // control.
@@ -661,7 +656,7 @@ public class UserViewEdit : System.Web.UI.Page, IRequiresSessionState
 
                 // From the items collection of the control, find the item
                 // that matches the SelectedValue.
-                ListItem item = ddl.Items.FindByValue(SelectedType);
+                ListItem item = ddl.Items.FindByValue(SelectedUser);
 
                 // If the item is found, set it to the selected state.
                 if (item != null)

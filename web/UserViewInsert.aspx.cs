@@ -122,7 +122,7 @@ public partial class UserViewInsert : System.Web.UI.Page
     {
     }
 
-    private string GetSettingValue(string SettingValue)
+    private string GetSettingValue(string SettingName)
     {
         string SettingRetVal = "";
         OleDbConnection conn = new OleDbConnection(DBConnection.ConnectionString);
@@ -133,7 +133,7 @@ public partial class UserViewInsert : System.Web.UI.Page
             cmd.Connection = conn;
 
             cmd.CommandText = "SELECT * FROM [Settings] WHERE [Setting]=?;";
-            cmd.Parameters.AddWithValue("@Setting", SettingValue);
+            cmd.Parameters.AddWithValue("@Setting", SettingName);
             OleDbDataReader myReader = cmd.ExecuteReader();
 
             if (myReader.Read())
@@ -211,7 +211,7 @@ public partial class UserViewInsert : System.Web.UI.Page
         string theDepartment = e.Values["Department"] == null ? "" : e.Values["Department"].ToString();
         string theScanToFolder = e.Values["ScanToFolder"] == null ? "" : e.Values["ScanToFolder"].ToString();
 
-        int myInt = 0;
+        int userCount = 0;
         OleDbConnection conn = new OleDbConnection();
         conn.ConnectionString = DBConnection.ConnectionString;
 
@@ -279,7 +279,7 @@ public partial class UserViewInsert : System.Web.UI.Page
             strLookup = "SELECT Count ([User]) FROM [Users]";
             cmd.CommandText = strLookup;
             cmd.Parameters.Clear();
-            myInt = (int)cmd.ExecuteScalar();
+            userCount = (int)cmd.ExecuteScalar();
         }
         finally
         {
@@ -306,7 +306,7 @@ public partial class UserViewInsert : System.Web.UI.Page
 
         string thePrintOption = ((DropDownList)UserDetailsView.FindControl("ddlPrintOption")).SelectedValue.ToString();
 
-        string theAdmin = (myInt == 0) ? "1" : ((CheckBox)UserDetailsView.FindControl("chkAdmin")).Checked.ToString() == "True" ? "1" : "0";
+        string theAdmin = (userCount == 0) ? "1" : ((CheckBox)UserDetailsView.FindControl("chkAdmin")).Checked.ToString() == "True" ? "1" : "0";
 
         string theException = ((CheckBox)UserDetailsView.FindControl("chkException")).Checked.ToString() == "True" ? "1" : "0";
         string theWebRelease = ((DropDownList)UserDetailsView.FindControl("ddlWebRelease")).SelectedValue.ToString();
@@ -381,10 +381,8 @@ public partial class UserViewInsert : System.Web.UI.Page
             {
                 conn.Open();
                 OleDbCommand myCommand = new OleDbCommand();
-                OleDbCommand cmd1 = new OleDbCommand();
 
                 myCommand.Connection = conn;
-                cmd1.Connection = conn;
 
                 myCommand.CommandText = "SELECT * FROM [QuotaPolicy] WHERE [QuotaPolicyName]=?";
                 if (theQuotaPolicy == "Default")
