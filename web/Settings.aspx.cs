@@ -88,8 +88,8 @@ public partial class Settings : System.Web.UI.Page
         if (!IsPostBack)
         {
 
-            MyCustomConfigurationHandler mych = (MyCustomConfigurationHandler)System.Configuration.ConfigurationManager.GetSection("customSection/settings");
-            lblUserMsg.ForeColor = mych.UsrMsgForeColor;
+            MyCustomConfigurationHandler configObject = (MyCustomConfigurationHandler)System.Configuration.ConfigurationManager.GetSection("customSection/settings");
+            lblUserMsg.ForeColor = configObject.UsrMsgForeColor;
 
             Menu1.Items[1].Selected = true;
             MultiView1.ActiveViewIndex = 1;

@@ -25,8 +25,8 @@ public partial class UserPreferences : System.Web.UI.Page
     {
         if (!IsPostBack)
         {
-            MyCustomConfigurationHandler MyCustomConfig = (MyCustomConfigurationHandler)ConfigurationManager.GetSection("customSection/settings");
-            lblUserMsg.ForeColor = MyCustomConfig.UsrMsgForeColor;
+            MyCustomConfigurationHandler configObject = (MyCustomConfigurationHandler)ConfigurationManager.GetSection("customSection/settings");
+            lblUserMsg.ForeColor = configObject.UsrMsgForeColor;
         }
 
         strUser = User.Identity.Name.Substring(User.Identity.Name.LastIndexOf(@"\") + 1);

@@ -13,10 +13,10 @@ public partial class Header : System.Web.UI.UserControl
         // The colour is read only on first load; on postbacks the label keeps it from view state.
         if (!IsPostBack)
         {
-            MyCustomConfigurationHandler resources =
+            MyCustomConfigurationHandler configObject =
                   (MyCustomConfigurationHandler)ConfigurationManager.GetSection("customSection/settings");
 
-            lblWinName.ForeColor = resources.HeaderForeColor;
+            lblWinName.ForeColor = configObject.HeaderForeColor;
         }
 
         // Set on every request, postbacks included, so the label follows the page title while the
